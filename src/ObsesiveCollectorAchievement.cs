@@ -1,0 +1,61 @@
+using System.Diagnostics;
+using Debug = UnityEngine.Debug;
+
+public class ObsesiveCollectorAchievement : BaseAchievement
+{
+	public ObsesiveCollectorAchievement(AchievementsManager manager) : base(manager)
+	{
+	}
+
+	public override AchievementType Type
+	{
+		get
+		{
+			return AchievementType.ObsesiveCollector;
+		}
+	}
+
+	/// <summary>
+	/// Checked only when an upgrade is bought, so owning every car without buying anything
+	/// afterwards never unlocks it.
+	/// </summary>
+	public override void OnUpgradePurchased(GameSetupInfo setupInfo)
+	{
+		if (this.Unlocked)
+		{
+			return;
+		}
+		GarageInfo garage = setupInfo.User.Garage;
+		VehiclesTable vehicles = GameDatabase.Instance.Vehicles;
+		int count = vehicles.VehicleNames.Count;
+		int numVehiclesOwned = garage.NumVehiclesOwned;
+		// Requires owning at least as many cars as the vehicles table lists, then every upgrade
+		// slot of each car above level zero.
+		if (numVehiclesOwned >= count)
+		{
+			bool flag = true;
+			for (int i = 0; i < count; i++)
+			{
+				GarageInfo.CarInfo ownedCarInfo = garage.GetOwnedCarInfo(i);
+				for (int j = 0; j < ownedCarInfo.upgradeLevels.Length; j++)
+				{
+					// Any slot at level zero stops both loops; a car with an empty upgradeLevels
+					// array leaves the flag unchanged.
+					flag = (ownedCarInfo.upgradeLevels[j] > 0);
+					if (!flag)
+					{
+						break;
+					}
+				}
+				if (!flag)
+				{
+					break;
+				}
+			}
+			if (flag)
+			{
+				this.Unlock();
+			}
+		}
+	}
+}
