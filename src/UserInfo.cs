@@ -229,7 +229,7 @@ public class UserInfo : ISerializable
     {
         GameSetupInfo setupInfo = GameSetupInfo.Instance;
         // Races not finished successfully change no stats, career or unlocks and save nothing.
-        if (setupInfo.Results.FinishReason != RaceResultsInfo.ReasonForFinish.FinishedSuccessfully)
+        if (setupInfo.Results.FinishReason != RaceFinishReason.Finished)
             return;
 
         // Update the user stats with the results from the last race

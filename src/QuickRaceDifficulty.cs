@@ -1,0 +1,6 @@
+public enum QuickRaceDifficulty
+{
+    Easy,
+    Medium,
+    Hard
+}

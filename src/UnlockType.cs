@@ -1,0 +1,6 @@
+public enum UnlockType
+{
+    Track,
+    Skin,
+    VehicleClass
+}
