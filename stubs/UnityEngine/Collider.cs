@@ -1,0 +1,17 @@
+// Stand-in for the Unity engine's Collider: base of the shapes that touch and trigger.
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
+
+		// The ray's hit point on this collider, if any; plain colliders have no shape.
+		internal virtual bool Raycast(Ray ray, float maxDistance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			return false;
+		}
+	}
+}

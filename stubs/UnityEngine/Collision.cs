@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine's Collision: what an OnCollisionEnter message receives; hosts build it.
+namespace UnityEngine
+{
+	public class Collision
+	{
+		public Collision(Collider collider, Vector3 relativeVelocity, params ContactPoint[] contacts)
+		{
+			this.collider = collider;
+			this.relativeVelocity = relativeVelocity;
+			this.contacts = contacts;
+		}
+
+		public Collider collider { get; private set; }
+		public Vector3 relativeVelocity { get; private set; }
+		public ContactPoint[] contacts { get; private set; }
+		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+	}
+}

@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine's MonoBehaviour: base of scripts, which receive the engine's messages.
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}
+}

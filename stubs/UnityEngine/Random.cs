@@ -1,0 +1,33 @@
+// Stand-in for the Unity engine's Random: a seeded generator.
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static int currentSeed = System.Environment.TickCount;
+		static System.Random generator = new System.Random(currentSeed);
+
+		// Setting it restarts the sequence.
+		public static int seed
+		{
+			get { return currentSeed; }
+			set
+			{
+				currentSeed = value;
+				generator = new System.Random(value);
+			}
+		}
+
+		public static float value { get { return (float)generator.NextDouble(); } }
+
+		// The maximum is exclusive.
+		public static int Range(int min, int max)
+		{
+			return min >= max ? min : generator.Next(min, max);
+		}
+
+		public static float Range(float min, float max)
+		{
+			return min + (max - min) * value;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine's TextAsset: a text file loaded through Resources.
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		public TextAsset(string text)
+		{
+			this.text = text;
+		}
+
+		public string text { get; private set; }
+		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+	}
+}
