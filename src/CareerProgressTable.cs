@@ -41,11 +41,6 @@ public class CareerProgressTable
         }
     }
 
-    public IList<CareerRaceEntry> Events
-    {
-        get { return events.AsReadOnly(); }
-    }
-
     /// <summary>
     /// Null when there is no such event.
     /// </summary>

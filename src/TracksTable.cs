@@ -53,7 +53,7 @@ public class TracksTable
 
     public IList<string> TrackSceneNames
     {
-        get { return sceneNames.AsReadOnly(); }
+        get { return sceneNames; }
     }
 
     public void ResetUnlocks()

@@ -45,7 +45,7 @@ public class VehiclesTable
 
     public IList<string> VehicleNames
     {
-        get { return vehicleNames.AsReadOnly(); }
+        get { return vehicleNames; }
     }
 
     public List<VehicleEntry> GetCarsOfClass(VehicleClass vehicleClass)
