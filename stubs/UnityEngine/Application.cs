@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		public static string loadedLevelName { get; private set; } = "";
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static bool isQuitting { get; private set; }
 
 		public static string persistentDataPath

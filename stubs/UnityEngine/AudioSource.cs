@@ -15,26 +15,20 @@ namespace UnityEngine
 		public float pitch { get; set; } = 1;
 		public bool mute { get; set; }
 		public AudioRolloffMode rolloffMode { get; set; }
-		public float minDistance { get; set; } = 1;
-		public float maxDistance { get; set; } = 500;
 		public bool isPlaying { get; private set; }
-		public bool isPaused { get; private set; }
 
 		public void Play()
 		{
 			isPlaying = true;
-			isPaused = false;
 		}
 
 		public void Stop()
 		{
 			isPlaying = false;
-			isPaused = false;
 		}
 
 		public void Pause()
 		{
-			isPaused = isPlaying;
 			isPlaying = false;
 		}
 

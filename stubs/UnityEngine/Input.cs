@@ -31,18 +31,11 @@ namespace UnityEngine
 		public static bool GetButton(string buttonName) { return buttons.Contains(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return buttons.Contains(buttonName) && !previousButtons.Contains(buttonName); }
 		public static bool GetButtonUp(string buttonName) { return !buttons.Contains(buttonName) && previousButtons.Contains(buttonName); }
-		public static bool anyKey { get { return keys.Count > 0 || buttons.Count > 0; } }
-		public static bool anyKeyDown { get { return !keys.IsSubsetOf(previousKeys) || !buttons.IsSubsetOf(previousButtons); } }
 
 		public static float GetAxis(string axisName)
 		{
 			float value;
 			return axes.TryGetValue(axisName, out value) ? value : 0;
-		}
-
-		public static float GetAxisRaw(string axisName)
-		{
-			return GetAxis(axisName);
 		}
 
 		// The end of a frame: what is held now is the previous state of the next frame's Down/Up edges.

@@ -18,17 +18,10 @@ namespace UnityEngine
 			layers[15] = "Triggers";
 		}
 
-		public int value;
-
 		// -1 when no layer has that name.
 		public static int NameToLayer(string layerName)
 		{
 			return System.Array.IndexOf(layers, layerName);
-		}
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < 32 ? layers[layer] ?? "" : "";
 		}
 	}
 }

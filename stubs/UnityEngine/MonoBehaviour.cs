@@ -3,9 +3,5 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 }

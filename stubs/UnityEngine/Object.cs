@@ -24,11 +24,6 @@ namespace UnityEngine
 			return obj is Component ? ((Component)obj).owner : obj as GameObject;
 		}
 
-		public override string ToString()
-		{
-			return name + " (" + GetType().Name + ")";
-		}
-
 		public static implicit operator bool(Object exists)
 		{
 			return !ReferenceEquals(exists, null) && !exists.destroyed;
@@ -48,16 +43,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b)
 		{
 			return !(a == b);
-		}
-
-		public override bool Equals(object other)
-		{
-			return other is Object && this == (Object)other || other == null && !this;
-		}
-
-		public override int GetHashCode()
-		{
-			return base.GetHashCode();
 		}
 
 		public static Object Instantiate(Object original)

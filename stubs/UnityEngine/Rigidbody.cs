@@ -10,22 +10,14 @@ namespace UnityEngine
 		public Vector3 angularVelocity { get; set; }
 		public float mass { get; set; } = 1;
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
-		public Vector3 centerOfMass { get; set; }
-		public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
+		public Vector3 worldCenterOfMass { get { return transform.position; } }
 
 		public Vector3 position
 		{
 			get { return transform.position; }
 			set { transform.position = value; }
-		}
-
-		public Quaternion rotation
-		{
-			get { return transform.rotation; }
-			set { transform.rotation = value; }
 		}
 
 		public void AddForce(Vector3 force)
@@ -48,11 +40,6 @@ namespace UnityEngine
 			Add(torque, mode, ref angularAcceleration, ref angularVelocityChange);
 		}
 
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(transform.TransformDirection(force), mode);
-		}
-
 		void Add(Vector3 value, ForceMode mode, ref Vector3 perSecond, ref Vector3 now)
 		{
 			float m = mass > 0 ? mass : 1;
@@ -71,7 +58,7 @@ namespace UnityEngine
 			if (!isKinematic)
 			{
 				velocity = (velocity + acceleration * dt + velocityChange) * Mathf.Max(0, 1 - drag * dt);
-				angularVelocity = (angularVelocity + angularAcceleration * dt + angularVelocityChange) * Mathf.Max(0, 1 - angularDrag * dt);
+				angularVelocity = (angularVelocity + angularAcceleration * dt + angularVelocityChange);
 				transform.position += velocity * dt;
 				float turn = angularVelocity.magnitude * dt * Mathf.Rad2Deg;
 				if (turn > 0)

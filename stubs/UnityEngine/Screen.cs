@@ -16,15 +16,10 @@ namespace UnityEngine
 				Resolution[] list = new Resolution[sizes.GetLength(0)];
 				for (int i = 0; i < list.Length; i++)
 				{
-					list[i] = new Resolution { width = sizes[i, 0], height = sizes[i, 1], refreshRate = 60 };
+					list[i] = new Resolution { width = sizes[i, 0], height = sizes[i, 1] };
 				}
 				return list;
 			}
-		}
-
-		public static Resolution currentResolution
-		{
-			get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen)
