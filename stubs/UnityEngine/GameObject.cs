@@ -147,7 +147,8 @@ namespace UnityEngine
 			}
 		}
 
-		// Calls the method on every script of this object that declares it (with or without the argument).
+		// Calls the method on every script of this object that declares it (with or without the argument);
+		// inactive objects and assets get no messages.
 		public void SendMessage(string methodName)
 		{
 			Send(methodName, null, false);
@@ -160,6 +161,10 @@ namespace UnityEngine
 
 		void Send(string methodName, object value, bool hasArg)
 		{
+			if (asset || !activeInHierarchy)
+			{
+				return;
+			}
 			bool received = false;
 			foreach (Component c in components.ToArray())
 			{
