@@ -48,19 +48,15 @@ namespace UnityEngine
 			}
 		}
 
-		static readonly Dictionary<string, MethodInfo> messageCache = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, bool), MethodInfo> messageCache = new Dictionary<(Type, string, bool), MethodInfo>();
 
 		// A message method of a script, found along the whole type chain, private ones included; the most-derived wins.
 		internal static MethodInfo FindMessage(Type type, string name, bool hasArg)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name + ":" + hasArg;
 			MethodInfo found;
-			lock (messageCache)
+			if (messageCache.TryGetValue((type, name, hasArg), out found))
 			{
-				if (messageCache.TryGetValue(key, out found))
-				{
-					return found;
-				}
+				return found;
 			}
 			for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
@@ -82,10 +78,7 @@ namespace UnityEngine
 				}
 				found = found ?? other;
 			}
-			lock (messageCache)
-			{
-				messageCache[key] = found;
-			}
+			messageCache[(type, name, hasArg)] = found;
 			return found;
 		}
 
