@@ -23,20 +23,11 @@ public class BinarySerializer : IBasicSerializer
     {
         MemoryStream stream = new MemoryStream();
         writer = new BinaryWriter(stream);
-        bool saved = true;
-        try
-        {
-            obj.Serialize(this, obj.GetType().Name);
-            writer.Flush();
-        }
-        catch (IOException e)
-        {
-            Debug.LogWarning("Error serializing " + obj + ": " + e.Message);
-            saved = false;
-        }
+        obj.Serialize(this, obj.GetType().Name);
+        writer.Flush();
         buffer = stream.ToArray();
         writer = null;
-        return saved;
+        return true;
     }
 
     public void StartObject(string attribName)
