@@ -12,4 +12,52 @@ public class BaseInputController
     {
         return inputType >= InputType.Keyboard && inputType <= InputType.Controller4;
     }
+
+    /// <summary>
+    /// A player's controls in one frame.
+    /// </summary>
+    public struct Controls
+    {
+        public float throttle;      // 0..1
+        public float brake;         // 0..1
+        public float steer;         // -1 (left) .. 1 (right)
+        public bool boost;
+        public bool drift;
+        public bool powerUp;
+    }
+
+    /// <summary>
+    /// This frame's controls for an input type: the keyboard's arrows, LeftShift (boost), LeftControl
+    /// (drift) and Space (power-up); ControllerN's axes HorizontalN and VerticalN and buttons BoostN,
+    /// DriftN and PowerUpN; full throttle for StatsGathering; none for AI and Online players.
+    /// </summary>
+    public static Controls GetControls(InputType inputType)
+    {
+        Controls controls = new Controls();
+        if (inputType == InputType.Keyboard)
+        {
+            controls.throttle = Input.GetKey(KeyCode.UpArrow) ? 1.0f : 0.0f;
+            controls.brake = Input.GetKey(KeyCode.DownArrow) ? 1.0f : 0.0f;
+            controls.steer = (Input.GetKey(KeyCode.RightArrow) ? 1.0f : 0.0f) - (Input.GetKey(KeyCode.LeftArrow) ? 1.0f : 0.0f);
+            controls.boost = Input.GetKey(KeyCode.LeftShift);
+            controls.drift = Input.GetKey(KeyCode.LeftControl);
+            controls.powerUp = Input.GetKey(KeyCode.Space);
+        }
+        else if (IsLocalPlayer(inputType))
+        {
+            int n = inputType - InputType.Controller1 + 1;
+            float vertical = Input.GetAxis("Vertical" + n);
+            controls.throttle = Mathf.Max(vertical, 0.0f);
+            controls.brake = Mathf.Max(-vertical, 0.0f);
+            controls.steer = Input.GetAxis("Horizontal" + n);
+            controls.boost = Input.GetButton("Boost" + n);
+            controls.drift = Input.GetButton("Drift" + n);
+            controls.powerUp = Input.GetButton("PowerUp" + n);
+        }
+        else if (inputType == InputType.StatsGathering)
+        {
+            controls.throttle = 1.0f;
+        }
+        return controls;
+    }
 }

@@ -149,6 +149,20 @@ namespace UnityEngine
 				}
 				return copy;
 			}
+			// A serializable class of the game is copied by value into the clone, as the engine serializes it.
+			Type type = value == null ? null : value.GetType();
+			if (type != null && type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly)
+			{
+				object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+				for (Type t = type; t != typeof(object); t = t.BaseType)
+				{
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						f.SetValue(copy, typeof(Delegate).IsAssignableFrom(f.FieldType) ? null : Remap(f.GetValue(copy), map));
+					}
+				}
+				return copy;
+			}
 			return value;
 		}
 
