@@ -8,7 +8,6 @@ public class LogicPlayer : MonoBehaviour
 {
 	private int index;
 	private string playerName = string.Empty;
-	private string vehicleName = string.Empty;
 	private InputType inputType = InputType.Keyboard;
 	private Car car;
 	private PowerUpManager powerUpMgr;
@@ -31,7 +30,6 @@ public class LogicPlayer : MonoBehaviour
 
 	public int Index { get { return index; } }
 	public string Name { get { return playerName; } }
-	public string VehicleName { get { return vehicleName; } }
 	public InputType InputType { get { return inputType; } }
 	public bool IsLocalPlayer { get { return BaseInputController.IsLocalPlayer(inputType); } }
 	public bool IsAIPlayer { get { return inputType == InputType.AI; } }
@@ -61,7 +59,6 @@ public class LogicPlayer : MonoBehaviour
 			return laps + (currentLink.StartDistance + linkUV.y * currentLink.Length) / track.TrackLength;
 		}
 	}
-	public int LapsCompleted { get { return lapsCompleted; } }
 	public bool FinishedRace { get { return finishedRace; } }
 	public float RaceTime { get { return raceTime; } }
 	public bool FinishedRaceBoostingAndDrifting { get { return finishedRaceBoostingAndDrifting; } }
@@ -88,7 +85,6 @@ public class LogicPlayer : MonoBehaviour
 		index = playerIndex;
 		playerName = setupInfo.Name;
 		inputType = setupInfo.InputType;
-		vehicleName = setupInfo.VehicleInfo.VehicleName;
 	}
 
 	void Update()

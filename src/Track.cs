@@ -35,11 +35,6 @@ public class Track : MonoBehaviour
 		get { return trackLength; }
 	}
 
-	public int NumLinks
-	{
-		get { return links.Length; }
-	}
-
 	/// <summary>
 	/// The link whose centre line is nearest to position.
 	/// </summary>
