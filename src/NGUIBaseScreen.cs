@@ -188,7 +188,7 @@ public abstract class NGUIBaseScreen : BaseScreen
 
 		if ( aPressed || startPressed )
 		{
-			iterativeWidgets[focusedWidget].SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			iterativeWidgets[focusedWidget].SendMessage("OnClick");
 			timeSinceLastPress = 0.0f;
 		}
 	}
