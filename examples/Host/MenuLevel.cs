@@ -25,6 +25,8 @@ public static class MenuLevel
 		scene.backgroundScenes = new GameObject[] { Child(scene.gameObject, "MainMenuScene"), Child(scene.gameObject, "GarageScene") };
 		scene.careerBackground = Child(scene.gameObject, "CareerBackground");
 		scene.carPosition = Child(scene.gameObject, "CarPosition").transform;
+		scene.backgroundScenes[1].SetActive(false);
+		scene.careerBackground.SetActive(false);
 		manager.sceneController = scene;
 
 		NGUIOptionsScreen options = AddScreen<NGUIOptionsScreen>(root);

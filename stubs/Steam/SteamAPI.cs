@@ -20,6 +20,7 @@ public class SteamAPI
 		CloudStorage = new SteamCloudStorage();
 		Leaderboards = new SteamLeaderboards(this);
 		StoredStats = new Dictionary<string, object>();
+		UGC = new SteamUGC();
 	}
 
 	public bool Initialized { get; private set; }
@@ -28,6 +29,7 @@ public class SteamAPI
 	public SteamNetworking Networking { get; private set; }
 	public SteamCloudStorage CloudStorage { get; private set; }
 	public SteamLeaderboards Leaderboards { get; private set; }
+	public SteamUGC UGC { get; private set; }
 
 	/// <summary>
 	/// Stats are held in memory, so they count as received at once and StatsReceivedEvent is never raised.
