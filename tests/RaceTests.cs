@@ -100,7 +100,7 @@ public class RaceTests : GameTest
 	[Fact]
 	public void PlayersAreSortedByProgressInLapsAndFinishingFillsTheResultsAndGoesBackToTheMenu()
 	{
-		Application.RegisterLevel(RaceManager.MenuLevelName, () => { });
+		MenuLevel.Register();
 		RaceManager race = StartRace();
 		LogicPlayer player = race.GetLocalPlayer(), rival = race.GetLogicPlayer(1);
 		Track track = (Track)Object.FindObjectOfType(typeof(Track));
