@@ -21,9 +21,9 @@ public abstract class NGUIBaseScreen : BaseScreen
 
 	protected MenuManager menuManager;
 
-	protected bool fadingIn;
+	private bool fadingIn;
 	protected bool fadingOut;
-	protected float fadeTimer;
+	private float fadeTimer;
 
 	protected float timeSinceLastPress;
 	protected float timeSinceLastMove;
