@@ -49,6 +49,8 @@ public static class MenuLevel
 			AddScreen<NGUINotificationScreen>(root),
 			AddScreen<NGUIRaceResultsScreen>(root),
 			AddScreen<NGUIQuestionScreen>(root),
+			AddScreen<NGUIOnlineMessageScreen>(root), // online
+			AddScreen<NGUIOnlineLobbyScreen>(root), // online
 		};
 		return manager;
 	}
