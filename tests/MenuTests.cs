@@ -105,6 +105,24 @@ public class MenuTests : GameTest
 		NGUIQuestionScreen question = (NGUIQuestionScreen)menu.CurrentScreen;
 		Click(question.noButton);
 		Assert.Equal(ScreenType.CareerMain, menu.CurrentScreenType);
+
+		// Quick race asks too: yes loads the tutorial level.
+		RaceLevel.Register();
+		screen = Open<NGUIMainMenuScreen>(ScreenType.MainMenu);
+		SelectMainMenuItem(screen, 1);
+		((NGUIQuestionScreen)menu.CurrentScreen).yesButton.gameObject.SendMessage("OnClick");
+		Assert.Equal(GameType.Tutorial, GameSetupInfo.Instance.GameType);
+		Assert.Equal("babyroom3", Application.loadedLevelName);
+
+		// Ctrl+F2 starts the stats-gathering race.
+		Open<NGUIMainMenuScreen>(ScreenType.MainMenu);
+		Input.SetKey(KeyCode.LeftControl, true);
+		Input.SetKey(KeyCode.F2, true);
+		EngineLoop.Step(0.05f);
+		Input.SetKey(KeyCode.LeftControl, false);
+		Input.SetKey(KeyCode.F2, false);
+		Assert.Equal(RaceType.StatsGathering, GameSetupInfo.Instance.RaceType);
+		Assert.Equal("test_track", Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -221,6 +239,7 @@ public class MenuTests : GameTest
 		info.FillQuickRaceInfo();
 		info.LevelName = "test_track";
 		info.GameType = GameType.Career;
+		info.RaceType = RaceType.Race;
 		info.Results.Reset(info);
 		info.Results.FinishingPositions[0] = 1;
 		info.Results.PlayerTime = 83.456f;
