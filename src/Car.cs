@@ -17,8 +17,7 @@ public class Car : MonoBehaviour
 	public Gearbox gearbox = new Gearbox();
 
 	public float wheelRadius = 0.35f;
-	public float dragCoefficient = 0.4f;
-	public Vector3 dragMultiplier = new Vector3(1.0f, 1.0f, 1.0f);
+	public Vector3 dragMultiplier = new Vector3(0.0f, 0.0f, 0.4f);	// Only z, along the car, is used: drag = z * speed².
 	public float rollingResistance = 150.0f;
 	public float brakeForce = 9000.0f;
 	public float reverseForce = 3000.0f;
@@ -148,7 +147,7 @@ public class Car : MonoBehaviour
 				BoostBar = boostBar + driftFillPerSecond * dt;
 			}
 		}
-		force -= dragCoefficient * dragMultiplier.z * forwardSpeed * Mathf.Abs(forwardSpeed);
+		force -= dragMultiplier.z * forwardSpeed * Mathf.Abs(forwardSpeed);
 		float newSpeed = forwardSpeed + force / mass * dt;
 		if (grounded && controls.throttle <= 0.0f)
 		{

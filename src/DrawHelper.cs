@@ -31,7 +31,10 @@ public class DrawHelper : MonoBehaviour
 		lines.Add(line);
 	}
 
-	void Update()
+	/// <summary>
+	/// After every object has moved this frame.
+	/// </summary>
+	void LateUpdate()
 	{
 		textLines.Clear();
 		lines.Clear();

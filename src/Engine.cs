@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Car engine: its revolutions follow the wheels through the gearbox, between min and max rpm, and
-/// its torque curve peaks halfway between them.
+/// its torque (torqueMultiplier, in N m, times a curve peaking halfway between them) drives the car.
 /// </summary>
 [System.Serializable]
 public class Engine
@@ -10,12 +10,11 @@ public class Engine
 	public float rpm = 1000.0f;
 	public float minEngineRPM = 1000.0f;
 	public float maxEngineRPM = 7000.0f;
-	public float maxTorque = 320.0f;
-	public float torqueMultiplier = 1.0f;
+	public float torqueMultiplier = 320.0f;
 
 	/// <summary>
-	/// Torque at the current rpm, times torqueMultiplier: 70% of maxTorque at min and max rpm, all of
-	/// it halfway, none once the rev limiter is reached.
+	/// Torque at the current rpm: 70% of torqueMultiplier at min and max rpm, all of it halfway, none
+	/// once the rev limiter is reached.
 	/// </summary>
 	public float Torque
 	{
@@ -26,7 +25,7 @@ public class Engine
 				return 0.0f;
 			}
 			float x = (rpm - minEngineRPM) / (maxEngineRPM - minEngineRPM);
-			return maxTorque * torqueMultiplier * (0.7f + 1.2f * x * (1.0f - x));
+			return torqueMultiplier * (0.7f + 1.2f * x * (1.0f - x));
 		}
 	}
 

@@ -4,17 +4,24 @@ using System.Collections.Generic;
 /// <summary>
 /// Runs a race: spawns one car per player of the game setup on the start grid, keeps the players in
 /// race order and, when the local player has done all the laps, fills the results and goes back to
-/// the menu.
+/// the menu. A stats-gathering run instead times its car from standing to each of the result speeds,
+/// once per combination of the variable values, and saves the results.
 /// </summary>
 public class RaceManager : MonoBehaviour
 {
 	public const string MenuLevelName = "Menu";
 	public const string VehiclesPath = "Vehicles/";
+	public const float StatsMaxRunTime = 60.0f;
+	public static readonly float[] StatsSpeedsKmh = { 100.0f, 150.0f, 200.0f };
 
 	private List<LogicPlayer> players = new List<LogicPlayer>();
 	private List<LogicPlayer> playersSortedByPos = new List<LogicPlayer>();
 	private CameraManager cameraManager;
+	private StartGrid startGrid;
 	private bool raceFinished;
+	private StatsGatheringResults statsResults;
+	private float[] statsTimes;
+	private float statsTimer;
 
 	public int NumPlayers
 	{
@@ -32,7 +39,7 @@ public class RaceManager : MonoBehaviour
 	void Awake()
 	{
 		cameraManager = FindObjectOfType(typeof(CameraManager)) as CameraManager;
-		StartGrid startGrid = FindObjectOfType(typeof(StartGrid)) as StartGrid;
+		startGrid = FindObjectOfType(typeof(StartGrid)) as StartGrid;
 		GameSetupInfo setupInfo = GameSetupInfo.Instance;
 		for (int i = 0; i < setupInfo.Players.Count; i++)
 		{
@@ -48,6 +55,12 @@ public class RaceManager : MonoBehaviour
 			players.Add(player);
 		}
 		playersSortedByPos.AddRange(players);
+
+		if (setupInfo.RaceType == RaceType.StatsGathering)
+		{
+			statsResults = new StatsGatheringResults(setupInfo.StatsGatheringSetupInfo);
+			StartStatsRun();
+		}
 	}
 
 	/// <summary>
@@ -69,6 +82,12 @@ public class RaceManager : MonoBehaviour
 		}
 		playersSortedByPos = sorted;
 
+		if (statsResults != null)
+		{
+			UpdateStatsGathering();
+			return;
+		}
+
 		LogicPlayer localPlayer = GetLocalPlayer();
 		if (!raceFinished && localPlayer != null && localPlayer.FinishedRace)
 		{
@@ -76,6 +95,58 @@ public class RaceManager : MonoBehaviour
 			FillResults();
 			GoBackToMenu(RaceFinishReason.Finished);
 		}
+	}
+
+	/// <summary>
+	/// The stats car starts again from standing on the grid, with the values of the next combination.
+	/// </summary>
+	void StartStatsRun()
+	{
+		LogicPlayer player = players[0];
+		player.transform.position = startGrid.GetPlayerPosition(0);
+		player.transform.rotation = startGrid.transform.rotation;
+		player.Reset();
+		player.CarComponent.ResetCar();
+		statsResults.ApplyVariableValues(player.CarComponent);
+		statsTimes = new float[StatsSpeedsKmh.Length];
+		statsTimer = 0.0f;
+	}
+
+	/// <summary>
+	/// Notes when each result speed is reached (-1 for one not reached in StatsMaxRunTime), then stores
+	/// the times and runs the next combination; after the last one the results are saved and the menu loaded.
+	/// </summary>
+	void UpdateStatsGathering()
+	{
+		statsTimer += Time.deltaTime;
+		float speed = players[0].CarComponent.groundSpeed;
+		bool done = true;
+		for (int i = 0; i < statsTimes.Length; i++)
+		{
+			if (statsTimes[i] == 0.0f && speed >= Utils.KmhToMs(StatsSpeedsKmh[i]))
+			{
+				statsTimes[i] = statsTimer;
+			}
+			if (statsTimes[i] == 0.0f && statsTimer >= StatsMaxRunTime)
+			{
+				statsTimes[i] = -1.0f;
+			}
+			done = done && statsTimes[i] != 0.0f;
+		}
+		if (!done || raceFinished)
+		{
+			return;
+		}
+
+		statsResults.SetResultsForCurrentIndex(statsTimes);
+		if (!statsResults.Finished)
+		{
+			StartStatsRun();
+			return;
+		}
+		raceFinished = true;
+		statsResults.SaveToFile();
+		Application.LoadLevel(MenuLevelName);
 	}
 
 	/// <summary>

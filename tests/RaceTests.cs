@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -22,30 +24,6 @@ public class RaceTests : GameTest
 		return (RaceManager)Object.FindObjectOfType(typeof(RaceManager));
 	}
 
-	/// <summary>
-	/// Seconds of full throttle from standing until each speed (km/h) is reached; -1 for one never reached in a minute.
-	/// </summary>
-	static float[] TimesTo(Car car, params float[] speedsKmh)
-	{
-		float[] times = new float[speedsKmh.Length];
-		int next = 0;
-		Input.SetKey(KeyCode.UpArrow, true);
-		for (float t = 0; t < 60 && next < times.Length; t += Dt)
-		{
-			EngineLoop.Step(Dt);
-			while (next < times.Length && car.groundSpeed >= Utils.KmhToMs(speedsKmh[next]))
-			{
-				times[next++] = t + Dt;
-			}
-		}
-		for (; next < times.Length; next++)
-		{
-			times[next] = -1;
-		}
-		Input.SetKey(KeyCode.UpArrow, false);
-		return times;
-	}
-
 	[Fact]
 	public void ThrottleSpeedsUpRevsAndShiftsUpBrakingSlowsAndEachCarKeepsItsOwnProgress()
 	{
@@ -56,8 +34,14 @@ public class RaceTests : GameTest
 		car.gearbox.GearShiftedUp += gearbox => shiftsUp++;
 		float start = player.RaceProgress, rivalStart = rival.RaceProgress;
 
-		float to200 = TimesTo(car, 200)[0];
-		Assert.InRange(to200, 5, 40);
+		Input.SetKey(KeyCode.UpArrow, true);
+		float time = 0;
+		for (; time < 60 && car.groundSpeed < Utils.KmhToMs(200); time += Dt)
+		{
+			EngineLoop.Step(Dt);
+		}
+		Input.SetKey(KeyCode.UpArrow, false);
+		Assert.InRange(time, 5, 40);
 		Assert.True(car.engine.rpm > car.engine.minEngineRPM && car.gearbox.currentGear > 2 && shiftsUp == car.gearbox.currentGear - 1);
 		Assert.True(player.RaceProgress > start + 0.2f);
 		Assert.Equal(rivalStart, rival.RaceProgress);
@@ -145,40 +129,39 @@ public class RaceTests : GameTest
 		}
 	}
 
-	static StatsGatheringInfo.Variable Variable(string name, params float[] values)
-	{
-		StatsGatheringInfo.Variable variable = new StatsGatheringInfo.Variable();
-		variable.name = name;
-		variable.values = values;
-		return variable;
-	}
-
 	[Fact]
-	public void StatsGatheringAppliesEachVariableToACarAndSavesAHeaderAndOneRowPerCombination()
+	public void StatsGatheringTimesTheCarForEveryCombinationOfTheVariablesAndSavesOneRowEach()
 	{
-		Car car = StartRace().GetLocalPlayer().CarComponent;
-		StatsGatheringInfo info = new StatsGatheringInfo();
-		info.car = "Jeep";
-		info.variables = new[] { Variable("EngineTorque", 1, 1.5f), Variable("DragZ", 1, 1.3f), Variable("GearRatio2", 2.4f), Variable("DifferentialRatio", 3.2f) };
-		StatsGatheringResults stats = new StatsGatheringResults(info);
-		List<float[]> times = new List<float[]>();
-		while (!stats.Finished)
+		// stats.txt: the Jeep with EngineTorque 300, 400 and DragZ 0.3, 0.5.
+		GameSetupInfo.Instance.GenerateStatsGatheringSetupInfo();
+		RaceLevel.Register();
+		MenuLevel.Register();
+		Application.LoadLevel(GameSetupInfo.Instance.LevelName);
+		Car car = ((RaceManager)Object.FindObjectOfType(typeof(RaceManager))).GetLogicPlayer(0).CarComponent;
+		for (int i = 0; i < 20000 && Application.loadedLevelName != MenuLevel.Name; i++)
 		{
-			float[] values = stats.CurrentVariableValues;
-			stats.ApplyVariableValues(car);
-			Assert.Equal(values, new[] { car.engine.torqueMultiplier, car.dragMultiplier.z, car.gearbox.gearRatios[1], car.gearbox.differentialRatio });
-			car.transform.position = new Vector3(0, 0, -6);
-			car.ResetCar();
-			times.Add(TimesTo(car, 100, 150, 200));
-			stats.SetResultsForCurrentIndex(times[times.Count - 1]);
+			EngineLoop.Step(Dt);
 		}
-		// More torque is quicker; more drag is slower at the top.
-		Assert.True(times[1][0] < times[0][0] && times[2][2] > times[0][2]);
+		Assert.Equal(MenuLevel.Name, Application.loadedLevelName);
+		Assert.True(car.engine.torqueMultiplier == 400 && car.dragMultiplier.z == 0.5f);
 
-		stats.SaveToFile("RaceTests");
-		string[] lines = File.ReadAllLines(StatsGatheringResults.GetFilePath("RaceTests"));
-		Assert.Equal("EngineTorque,DragZ,GearRatio2,DifferentialRatio,0-100 Kmh,0-150 Kmh,0-200 Kmh,", lines[0]);
-		Assert.Equal(5, lines.Length);
-		Assert.StartsWith("1.500,1.000,2.400,3.200,", lines[2]);
+		string folder = Path.GetDirectoryName(StatsGatheringResults.GetFilePath("Stats"));
+		string[] lines = File.ReadAllLines(Directory.GetFiles(folder, "Stats_Jeep_*.csv")[0]);
+		Assert.Equal("EngineTorque,DragZ,0-100 Kmh,0-150 Kmh,0-200 Kmh,", lines[0]);
+		Assert.Equal(new[] { "300.000,0.300,", "400.000,0.300,", "300.000,0.500,", "400.000,0.500," }, lines.Skip(1).Select(line => line.Substring(0, 14)));
+		float[][] rows = lines.Skip(1).Select(line => line.TrimEnd(',').Split(',').Select(value => float.Parse(value, CultureInfo.InvariantCulture)).ToArray()).ToArray();
+		// More torque is quicker; more drag is slower at the top; every speed is reached, in order.
+		Assert.True(rows[1][2] < rows[0][2] && rows[2][4] > rows[0][4]);
+		Assert.All(rows, row => Assert.True(0 < row[2] && row[2] < row[3] && row[3] < row[4]));
+
+		// The gearbox's variables, gears counted from 1.
+		StatsGatheringInfo info = new StatsGatheringInfo();
+		info.variables = new[] { new StatsGatheringInfo.Variable(), new StatsGatheringInfo.Variable() };
+		info.variables[0].name = "GearRatio2";
+		info.variables[0].values = new[] { 2.4f };
+		info.variables[1].name = "DifferentialRatio";
+		info.variables[1].values = new[] { 3.2f };
+		new StatsGatheringResults(info).ApplyVariableValues(car);
+		Assert.True(car.gearbox.gearRatios[1] == 2.4f && car.gearbox.differentialRatio == 3.2f);
 	}
 }
