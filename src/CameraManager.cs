@@ -31,18 +31,17 @@ public class CameraManager : MonoBehaviour
 		get { return thirdPersonCameras; }
 	}
 
+	/// <summary>
+	/// The cameras showing now: the game cameras, or the replay or photo camera in their place.
+	/// </summary>
 	public List<Camera> ActiveCameras
 	{
 		get
 		{
 			List<Camera> active = new List<Camera>();
-			for (int i = 0; i < topDownCameras.Length; i++)
+			foreach (Camera cam in FindObjectsOfType(typeof(Camera)))
 			{
-				GameObject obj = GetPlayerGameCameraObj(i);
-				if (obj.activeSelf)
-				{
-					active.Add(obj.GetComponent<Camera>());
-				}
+				active.Add(cam);
 			}
 			return active;
 		}

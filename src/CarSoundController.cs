@@ -645,9 +645,8 @@ public class CarSoundController : DebugRenderObj
 		case ReverbState.InReverbZone:
 			break;
 		case ReverbState.FadingIn:
-			reverbTimer += deltaTime;
-			// The timer starts at the fade time and is increased by dt, so this test passes only
-			// for a non-positive fade time.
+			// The timer starts at the fade time and counts down to zero.
+			reverbTimer -= deltaTime;
 			if (reverbTimer <= 0.0f)
 			{
 				SetReverbIntensity(1.0f);
@@ -655,14 +654,13 @@ public class CarSoundController : DebugRenderObj
 			}
 			else
 			{
-				// Intensity is timer over fade time, so it starts at 1 and grows above 1 as time
-				// passes.
-				float propVolume = reverbTimer / reverbZoneFadeTime;
+				// Intensity grows from 0 to 1 as the timer runs out.
+				float propVolume = 1.0f - reverbTimer / reverbZoneFadeTime;
 				SetReverbIntensity(propVolume);
 			}
 			break;
 		case ReverbState.FadingOut:
-			reverbTimer += deltaTime;
+			reverbTimer -= deltaTime;
 			if (reverbTimer <= 0.0f)
 			{
 				SetReverbIntensity(0.0f);
@@ -670,7 +668,7 @@ public class CarSoundController : DebugRenderObj
 			}
 			else
 			{
-				float propVolume = 1.0f - reverbTimer / reverbZoneFadeTime;
+				float propVolume = reverbTimer / reverbZoneFadeTime;
 				SetReverbIntensity(propVolume);
 			}
 			break;

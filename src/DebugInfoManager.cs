@@ -10,12 +10,16 @@ public class DebugInfoManager : DebugRenderObj
 
 	void Start () 
     {
-	
+        RegisterCommonOptions();
 	}
 	
 	void Update () 
     {
-	    
+        foreach (DebugInfoOption option in options)
+        {
+            if (option.IsTriggered())
+                option.triggerDelegate(option);
+        }
 	}
 
     public delegate void TriggerDebugInfoOptionDelegate(DebugInfoOption option);

@@ -17,6 +17,14 @@ public class DrawHelper : MonoBehaviour
 	static List<string> textLines = new List<string>();
 	static List<Line> lines = new List<Line>();
 
+	/// <summary>
+	/// The text lines drawn this frame.
+	/// </summary>
+	public static List<string> TextLines
+	{
+		get { return textLines; }
+	}
+
 	public static void DrawTextLine(string text)
 	{
 		textLines.Add(text);

@@ -14,6 +14,10 @@ public class RaceManager : MonoBehaviour
 	public const float StatsMaxRunTime = 60.0f;
 	public static readonly float[] StatsSpeedsKmh = { 100.0f, 150.0f, 200.0f };
 
+	public UILabel hudMessageLabel;
+	public UISlider tutorialProgressBar;
+	public InGameTutorialScreen tutorialScreen;
+
 	private List<LogicPlayer> players = new List<LogicPlayer>();
 	private List<LogicPlayer> playersSortedByPos = new List<LogicPlayer>();
 	private CameraManager cameraManager;
@@ -52,6 +56,10 @@ public class RaceManager : MonoBehaviour
 			}
 			LogicPlayer player = carObj.GetComponent<LogicPlayer>();
 			player.Setup(i, playerInfo);
+			if (!player.IsLocalPlayer)
+			{
+				carObj.GetComponent<CarSoundController>().IsHuman = false;
+			}
 			players.Add(player);
 		}
 		playersSortedByPos.AddRange(players);
@@ -60,6 +68,19 @@ public class RaceManager : MonoBehaviour
 		{
 			statsResults = new StatsGatheringResults(setupInfo.StatsGatheringSetupInfo);
 			StartStatsRun();
+		}
+	}
+
+	/// <summary>
+	/// A tutorial game starts the level's tutorial on its screen.
+	/// </summary>
+	void Start()
+	{
+		GameSetupInfo setupInfo = GameSetupInfo.Instance;
+		if (setupInfo.GameType == GameType.Tutorial)
+		{
+			InGameTutorialManager tutorialManager = FindObjectOfType(typeof(InGameTutorialManager)) as InGameTutorialManager;
+			tutorialManager.StartTutorial(tutorialScreen);
 		}
 	}
 
@@ -219,7 +240,45 @@ public class RaceManager : MonoBehaviour
 	{
 		GameSetupInfo setupInfo = GameSetupInfo.Instance;
 		setupInfo.Results.FinishReason = reason;
+		if (raceFinished)
+		{
+			AchievementsManager.Instance.GameFinished(this, setupInfo);
+		}
 		setupInfo.User.UpdateInfoAfterRace();
+		AchievementsManager.Instance.BackToMenuAfterRace(setupInfo);
+		// A race left from the tutorial's last screen is paused; the menu runs at normal speed.
+		Time.timeScale = 1.0f;
 		Application.LoadLevel(MenuLevelName);
+	}
+
+	/// <summary>
+	/// Shows the tutorial's screen and pauses the race behind it.
+	/// </summary>
+	public void ForceTutorialScreen()
+	{
+		tutorialScreen.gameObject.SetActive(true);
+		Time.timeScale = 0.0f;
+	}
+
+	/// <summary>
+	/// Hides the tutorial's screen and resumes the race.
+	/// </summary>
+	public void GoToGameFromTutorial()
+	{
+		tutorialScreen.gameObject.SetActive(false);
+		Time.timeScale = 1.0f;
+	}
+
+	public void SetHUDMessageLabelText(string text)
+	{
+		hudMessageLabel.text = text;
+	}
+
+	/// <summary>
+	/// 0..1 of the current lesson's goal.
+	/// </summary>
+	public void UpdateTutorialProgressHUD(float progress)
+	{
+		tutorialProgressBar.sliderValue = Mathf.Clamp01(progress);
 	}
 }

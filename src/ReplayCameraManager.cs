@@ -145,7 +145,7 @@ public class ReplayCameraManager : MonoBehaviour
 
 		//init free cam to the last camera mode
 		Camera newCam;
-		if (GameSetupInfo.Instance.User.Options.PreferredCameraType == GameOptions.CameraType.TOP)
+		if (GameSetupInfo.Instance.User.Options.PreferredCameraType == CameraType.TopDown)
 		{
 			newCam = cameraManager.TopDownCameras[0].camera;
 		}

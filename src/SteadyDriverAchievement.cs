@@ -23,7 +23,7 @@ public class SteadyDriverAchievement : BaseAchievement
 		}
 		// Needs a finished normal race, not the tutorial, with the local player first and exactly
 		// zero drift distance for the race.
-		if (setupInfo.Results.FinishReason == RaceFinishReason.Finished && setupInfo.Results.FinishingPositions[0] == 0 && setupInfo.RaceType == RaceType.Normal && setupInfo.GameType != GameType.Tutorial && setupInfo.Results.RaceStats.distanceDrifted == 0f)
+		if (setupInfo.Results.FinishReason == RaceFinishReason.Finished && setupInfo.Results.FinishingPositions[0] == 0 && setupInfo.RaceType == RaceType.Race && setupInfo.GameType != GameType.Tutorial && setupInfo.Results.RaceStats.distanceDrifted == 0f)
 		{
 			this.Unlock();
 		}

@@ -23,7 +23,7 @@ public class WinLikeABossAchievement : BaseAchievement
 		}
 		// Unlike Winner, any game type counts, but the local player must have finished first while
 		// boosting and drifting.
-		if (setupInfo.Results.FinishReason == RaceFinishReason.Finished && setupInfo.Results.FinishingPositions[0] == 0 && setupInfo.RaceType == RaceType.Normal && raceManager.GetLocalPlayer().FinishedRaceBoostingAndDrifting)
+		if (setupInfo.Results.FinishReason == RaceFinishReason.Finished && setupInfo.Results.FinishingPositions[0] == 0 && setupInfo.RaceType == RaceType.Race && raceManager.GetLocalPlayer().FinishedRaceBoostingAndDrifting)
 		{
 			this.Unlock();
 		}

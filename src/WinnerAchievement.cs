@@ -23,7 +23,7 @@ public class WinnerAchievement : BaseAchievement
 		}
 		// Only quick and career games count, so a tutorial win or any other game type never
 		// unlocks this.
-		if (setupInfo.Results.FinishReason == RaceFinishReason.Finished && setupInfo.Results.FinishingPositions[0] == 0 && (setupInfo.GameType == GameType.Quick || setupInfo.GameType == GameType.Career))
+		if (setupInfo.Results.FinishReason == RaceFinishReason.Finished && setupInfo.Results.FinishingPositions[0] == 0 && (setupInfo.GameType == GameType.QuickRace || setupInfo.GameType == GameType.Career))
 		{
 			this.Unlock();
 		}

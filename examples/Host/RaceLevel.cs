@@ -59,7 +59,9 @@ public static class RaceLevel
 		new GameObject("DrawHelper").AddComponent<DrawHelper>();
 		new GameObject("CameraManager").AddComponent<CameraManager>();
 		PowerUpPrefabs.Build(track);
-		new GameObject("RaceManager").AddComponent<RaceManager>();
+		RaceExtras.BuildSounds();
+		RaceManager raceManager = new GameObject("RaceManager").AddComponent<RaceManager>();
+		RaceExtras.Build(track, raceManager);
 	}
 
 	/// <summary>
@@ -82,6 +84,7 @@ public static class RaceLevel
 			root.AddComponent<Rigidbody>().mass = CarMass;
 			root.AddComponent<Car>();
 			root.AddComponent<LogicPlayer>();
+			RaceExtras.BuildVehicleSounds(root);
 		}
 	}
 }

@@ -1,0 +1,113 @@
+using UnityEngine;
+
+/// <summary>
+/// Builds what a race level holds beside the race itself: the default sound effects, the sounds of
+/// the vehicle prefabs, the debug overlay, the replay cameras on the track nodes with the photo
+/// mode's free camera, the HUD and, in the tutorial level, the in-game tutorial and its screen.
+/// Sound clips and pictures are blank placeholders.
+/// </summary>
+public static class RaceExtras
+{
+	public const string TutorialLevelName = "babyroom3";
+	public const float ReplayCameraHeight = 8.0f;
+
+	/// <summary>
+	/// Before the race manager, so the cars it spawns find the defaults.
+	/// </summary>
+	public static void BuildSounds()
+	{
+		DefaultSoundEffects defaults = new GameObject("DefaultSoundEffects").AddComponent<DefaultSoundEffects>();
+		defaults.defaultGearUpSound = Clip("GearUp");
+		defaults.defaultGearDownSound = Clip("GearDown");
+		defaults.defaultCrashLowSpeedSound = Clip("CrashLowSpeed");
+		defaults.defaultCrashHighSpeedSound = Clip("CrashHighSpeed");
+		defaults.defaultSkiddingSound = Clip("Skidding");
+		defaults.defaultBoostSound = Clip("Boost");
+		defaults.windSound = Clip("Wind");
+		defaults.coinCollectedSound = Clip("CoinCollected");
+		defaults.pickUpSound = Clip("PickUp");
+		defaults.gluePowerUpSound = Clip("GluePowerUp");
+		defaults.oilPowerUpSound = Clip("OilPowerUp");
+		defaults.minePowerUpSound = Clip("MinePowerUp");
+		defaults.trapPowerUpSound = Clip("TrapPowerUp");
+		defaults.missilePowerUpSound = Clip("MissilePowerUp");
+		defaults.boostFullSound = Clip("BoostFull");
+	}
+
+	/// <summary>
+	/// After the race manager, which the replay cameras and the tutorial look for.
+	/// </summary>
+	public static void Build(Track track, RaceManager raceManager)
+	{
+		new GameObject("DebugInfoManager").AddComponent<DebugInfoManager>();
+
+		// One replay camera beside each track node, and the free camera, under the manager.
+		GameObject replay = new GameObject("ReplayCameraManager");
+		foreach (TrackNode node in track.GetComponentsInChildren<TrackNode>(true))
+		{
+			GameObject cam = new GameObject("ReplayCamera" + node.name);
+			cam.transform.parent = replay.transform;
+			cam.transform.position = node.RightPos + new Vector3(0, ReplayCameraHeight, 0);
+			cam.AddComponent<Camera>();
+			cam.AddComponent<AudioListener>().enabled = false;
+			node.replayCamera = cam.AddComponent<ReplayCamera>();
+		}
+		GameObject free = new GameObject("FreeCamera");
+		free.transform.parent = replay.transform;
+		free.AddComponent<Camera>();
+		free.AddComponent<FreeCamera>();
+		replay.AddComponent<ReplayCameraManager>();
+
+		GameObject hud = new GameObject("HUD");
+		raceManager.hudMessageLabel = Child<UILabel>(hud, "MessageLabel");
+		raceManager.tutorialProgressBar = Child<UISlider>(hud, "TutorialProgressBar");
+		if (Application.loadedLevelName != TutorialLevelName)
+		{
+			return;
+		}
+
+		InGameTutorialScreen screen = Child<InGameTutorialScreen>(hud, "InGameTutorialScreen");
+		screen.titleLabel = Child<UILabel>(screen.gameObject, "Title");
+		screen.mainTextLabel = Child<UILabel>(screen.gameObject, "MainText");
+		foreach (System.Reflection.FieldInfo field in typeof(InGameTutorialScreen).GetFields())
+		{
+			if (field.FieldType == typeof(UIWidget))
+			{
+				field.SetValue(screen, Child<UISprite>(screen.gameObject, field.Name));
+			}
+		}
+		screen.gameObject.SetActive(false);
+		raceManager.tutorialScreen = screen;
+		new GameObject("InGameTutorialManager").AddComponent<InGameTutorialManager>();
+	}
+
+	/// <summary>
+	/// A vehicle prefab's sounds: two engine layers crossfading in the middle of the revs; every
+	/// other clip comes from the level's defaults.
+	/// </summary>
+	public static void BuildVehicleSounds(GameObject root)
+	{
+		CarSoundController sound = root.AddComponent<CarSoundController>();
+		CarSoundController.EngineSound low = new CarSoundController.EngineSound();
+		low.sound = Clip("EngineLow");
+		low.maxRevsProp = 0.6f;
+		CarSoundController.EngineSound high = new CarSoundController.EngineSound();
+		high.sound = Clip("EngineHigh");
+		high.minRevsProp = 0.4f;
+		high.minPitch = 0.8f;
+		high.maxPitch = 1.6f;
+		sound.engineSounds = new CarSoundController.EngineSound[] { low, high };
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child.AddComponent<T>();
+	}
+
+	static AudioClip Clip(string name)
+	{
+		return new AudioClip(name);
+	}
+}

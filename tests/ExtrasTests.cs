@@ -1,0 +1,369 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ExtrasTests : GameTest
+{
+	const float Dt = 0.02f;
+	// The car's audio sources, in the order CarSoundController adds them, then its engine layers.
+	const int Skid = 0, Crash = 1, Gearbox = 2, Boost = 3, Wind = 4, PowerUp = 5, EngineLow = 6, EngineHigh = 7;
+
+	static RaceManager Load(string level)
+	{
+		RaceLevel.Register();
+		MenuLevel.Register();
+		Application.LoadLevel(level);
+		EngineLoop.Step(Dt);
+		return (RaceManager)UnityEngine.Object.FindObjectOfType(typeof(RaceManager));
+	}
+
+	/// <summary>
+	/// A quick race on test_track: the keyboard player against one AI car.
+	/// </summary>
+	static RaceManager StartRace()
+	{
+		GameSetupInfo setup = GameSetupInfo.Instance;
+		setup.GenerateDefaultSetupInfo();
+		setup.LevelName = "test_track";
+		setup.Players[0].InputType = InputType.Keyboard;
+		return Load("test_track");
+	}
+
+	static AudioSource[] Sources(LogicPlayer player)
+	{
+		return player.GetComponentsInChildren<AudioSource>();
+	}
+
+	static void Hold(bool down, params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+		{
+			Input.SetKey(key, down);
+		}
+	}
+
+	static void RunUntil(Func<bool> done, float limit)
+	{
+		for (float t = 0; !done(); t += Dt)
+		{
+			Assert.True(t < limit, "timed out");
+			EngineLoop.Step(Dt);
+		}
+	}
+
+	static void Hit(LogicPlayer player, Collider other, float speed, int layer = 0)
+	{
+		Collider body = player.GetComponentInChildren<BoxCollider>();
+		body.gameObject.layer = layer;
+		player.gameObject.SendMessage("OnCollisionEnter", new Collision(other, new Vector3(0, 0, speed),
+			new ContactPoint { thisCollider = body, otherCollider = other }));
+	}
+
+	[Fact]
+	public void EngineLayersCrossfadeAndPitchWithTheRevsAndPausingSilencesThem()
+	{
+		Car car = StartRace().GetLocalPlayer().CarComponent;
+		AudioSource[] sources = Sources(car.logicPlayer);
+		AudioSource low = sources[EngineLow], high = sources[EngineHigh];
+		EngineLoop.Step(Dt);
+		Assert.True(low.isPlaying && !high.isPlaying && high.volume == 0);
+		Assert.Equal(1.0f, low.pitch);
+		Assert.Equal(0.4f, low.volume, 3);
+
+		Input.SetKey(KeyCode.UpArrow, true);
+		Func<float> revs = () => (car.engine.rpm - car.engine.minEngineRPM) / (car.engine.maxEngineRPM - car.engine.minEngineRPM);
+		RunUntil(() => revs() > 0.45f && revs() < 0.55f, 10);
+		float r = revs(), prop = (r - 0.4f) / 0.2f, volume = Mathf.Lerp(0.4f, 1.0f, r);
+		Assert.True(low.isPlaying && high.isPlaying);
+		Assert.Equal((1 - prop) * volume, low.volume, 3);
+		Assert.Equal(prop * volume, high.volume, 3);
+		Assert.Equal(Mathf.Lerp(1.0f, 1.5f, r / 0.6f), low.pitch, 3);
+		Assert.Equal(Mathf.Lerp(0.8f, 1.6f, (r - 0.4f) / 0.6f), high.pitch, 3);
+
+		Time.timeScale = 0;
+		EngineLoop.Step(Dt);
+		Assert.True(low.volume == 0 && high.volume == 0);
+	}
+
+	[Fact]
+	public void SkidRampsUpWhileDriftingBoostFadesInAndOutAndWindFollowsTheSpeed()
+	{
+		Car car = StartRace().GetLocalPlayer().CarComponent;
+		AudioSource[] sources = Sources(car.logicPlayer);
+		Input.SetKey(KeyCode.UpArrow, true);
+		EngineLoop.Run(2, Dt);
+		float prop = car.groundSpeed / Utils.KmhToMs(200);
+		Assert.Equal(Mathf.Lerp(1.0f, 2.5f, prop), sources[Wind].pitch, 3);
+		Assert.Equal(prop * prop, sources[Wind].volume, 3);
+
+		Hold(true, KeyCode.LeftControl, KeyCode.RightArrow);
+		EngineLoop.Step(Dt);
+		Assert.True(car.drifting);
+		Assert.Equal(0.5f * Dt / 0.1f, sources[Skid].volume, 3);
+		EngineLoop.Run(0.1f, Dt);
+		Assert.Equal(0.5f, sources[Skid].volume, 3);
+		Hold(false, KeyCode.LeftControl, KeyCode.RightArrow);
+		EngineLoop.Step(Dt);
+		Assert.Equal(0, sources[Skid].volume);
+
+		car.BoostBar = 1;
+		Input.SetKey(KeyCode.LeftShift, true);
+		EngineLoop.Run(0.1f, Dt);
+		Assert.True(sources[Boost].isPlaying);
+		Assert.InRange(sources[Boost].volume, 0.2f, 0.4f);
+		EngineLoop.Run(0.2f, Dt);
+		Assert.Equal(1, sources[Boost].volume);
+		Input.SetKey(KeyCode.LeftShift, false);
+		EngineLoop.Run(0.3f, Dt);
+		Assert.True(sources[Boost].isPlaying);
+		Assert.InRange(sources[Boost].volume, 0.3f, 0.5f);
+		EngineLoop.Run(0.3f, Dt);
+		Assert.False(sources[Boost].isPlaying);
+	}
+
+	[Fact]
+	public void CrashesSoundByImpactSpeedOrTheirCustomSoundButNotOnWheelsTooOftenOrForAnAICar()
+	{
+		RaceManager race = StartRace();
+		LogicPlayer player = race.GetLocalPlayer(), rival = race.GetLogicPlayer(1);
+		DefaultSoundEffects defaults = DefaultSoundEffects.Instance;
+		Collider wall = new GameObject("Wall").AddComponent<BoxCollider>();
+		AudioSource crash = Sources(player)[Crash];
+		EngineLoop.Run(0.3f, Dt);
+
+		Hit(player, wall, 30);
+		Hit(player, wall, 30);
+		EngineLoop.Run(0.3f, Dt);
+		Hit(player, wall, 5);
+		EngineLoop.Run(0.3f, Dt);
+		Hit(player, wall, 2);
+		Hit(player, wall, 30, LayerMask.NameToLayer("Wheels"));
+		AudioClip custom = new AudioClip("Custom");
+		wall.gameObject.AddComponent<CustomCrashSound>().sound = custom;
+		Hit(player, wall, 30);
+		Hit(rival, wall, 30);
+		Assert.Equal(new[] { defaults.defaultCrashHighSpeedSound, defaults.defaultCrashLowSpeedSound, custom },
+			crash.oneShots.Select(shot => shot.Key));
+		Assert.Empty(Sources(rival)[Crash].oneShots);
+	}
+
+	[Fact]
+	public void ReverbFadesInAndOutGearShiftsAboveFirstPlayAndRaceEventsSoundForTheLocalPlayerOnly()
+	{
+		RaceManager race = StartRace();
+		LogicPlayer player = race.GetLocalPlayer(), rival = race.GetLogicPlayer(1);
+		AudioReverbFilter[] filters = player.GetComponentsInChildren<AudioReverbFilter>();
+		GameObject zone = new GameObject("Zone");
+		ReverbZone reverb = zone.AddComponent<ReverbZone>();
+		reverb.fadeInTime = reverb.fadeOutTime = 0.5f;
+		Collider trigger = zone.AddComponent<BoxCollider>();
+		player.gameObject.SendMessage("OnTriggerEnter", trigger);
+		EngineLoop.Run(0.26f, Dt);
+		Assert.True(filters.All(f => f.enabled && f.density > 45 && f.density < 55));
+		EngineLoop.Run(0.3f, Dt);
+		Assert.True(filters.All(f => f.enabled && f.density == 100));
+		player.gameObject.SendMessage("OnTriggerExit", trigger);
+		EngineLoop.Run(0.26f, Dt);
+		Assert.True(filters.All(f => f.enabled && f.density > 45 && f.density < 55));
+		EngineLoop.Run(0.3f, Dt);
+		Assert.True(filters.All(f => !f.enabled));
+
+		Car car = player.CarComponent;
+		AudioSource gears = Sources(player)[Gearbox];
+		int ups = 0, downs = 0;
+		car.gearbox.GearShiftedUp += gearbox => ups++;
+		car.gearbox.GearShiftedDown += gearbox => downs++;
+		Input.SetKey(KeyCode.UpArrow, true);
+		RunUntil(() => car.gearbox.currentGear == 4, 30);
+		Hold(false, KeyCode.UpArrow);
+		Hold(true, KeyCode.DownArrow);
+		RunUntil(() => car.gearbox.currentGear == 1, 30);
+		DefaultSoundEffects defaults = DefaultSoundEffects.Instance;
+		Assert.Equal(ups, gears.oneShots.Count(shot => shot.Key == defaults.defaultGearUpSound));
+		Assert.Equal(downs - 1, gears.oneShots.Count(shot => shot.Key == defaults.defaultGearDownSound));
+
+		PickUpItem pickUp = UnityEngine.Object.FindObjectsOfType(typeof(PickUpItem)).Cast<PickUpItem>().First(p => p.PowerUp == PowerUpType.Mine);
+		foreach (LogicPlayer racer in new[] { player, rival })
+		{
+			pickUp.Respawn();
+			pickUp.gameObject.SendMessage("OnTriggerEnter", racer.GetComponentInChildren<BoxCollider>());
+			racer.CarComponent.BoostBar = 1;
+		}
+		Input.SetKey(KeyCode.Space, true);
+		EngineLoop.Run(0.1f, Dt);
+		Assert.Equal(new[] { defaults.pickUpSound, defaults.boostFullSound, defaults.minePowerUpSound },
+			Sources(player)[PowerUp].oneShots.Select(shot => shot.Key));
+		Assert.Empty(Sources(rival)[PowerUp].oneShots);
+	}
+
+	[Fact]
+	public void DebugOverlayTogglesTheOptionListOnF1AndHonoursCtrlAndShift()
+	{
+		StartRace();
+		DebugInfoManager debug = (DebugInfoManager)UnityEngine.Object.FindObjectOfType(typeof(DebugInfoManager));
+		int triggered = 0;
+		debug.RegisterDebugInfoOption(KeyCode.F2, true, true, "Test", option => triggered++);
+		Action<KeyCode[]> press = keys =>
+		{
+			Hold(true, keys);
+			EngineLoop.Step(Dt);
+			Hold(false, keys);
+			EngineLoop.Step(Dt);
+		};
+		press(new[] { KeyCode.F1 });
+		EngineLoop.Step(Dt);
+		Assert.Equal(new[] { "F1 - Show list of options", "Ctrl + Shift + F2 - Test" }, DrawHelper.TextLines);
+		press(new[] { KeyCode.F1 });
+		EngineLoop.Step(Dt);
+		Assert.Empty(DrawHelper.TextLines);
+
+		press(new[] { KeyCode.F2 });
+		press(new[] { KeyCode.LeftControl, KeyCode.F2 });
+		Assert.Equal(0, triggered);
+		press(new[] { KeyCode.RightControl, KeyCode.LeftShift, KeyCode.F2 });
+		Assert.Equal(1, triggered);
+	}
+
+	[Fact]
+	public void ReplayCamerasFollowThePlayerFromNodeToNodeAndPhotoModeSwapsToTheFreeCamera()
+	{
+		LogicPlayer player = StartRace().GetLocalPlayer();
+		ReplayCameraManager replay = (ReplayCameraManager)UnityEngine.Object.FindObjectOfType(typeof(ReplayCameraManager));
+		CameraManager cameras = (CameraManager)UnityEngine.Object.FindObjectOfType(typeof(CameraManager));
+		GameObject game = cameras.GetPlayerGameCameraObj(0);
+		TrackNode[] nodes = UnityEngine.Object.FindObjectsOfType(typeof(TrackNode)).Cast<TrackNode>().ToArray();
+		replay.EnableReplayCameras();
+		player.transform.position = new Vector3(0, 0, 100);
+		EngineLoop.Step(Dt);
+		GameObject first = nodes[0].replayCamera.gameObject, second = nodes[1].replayCamera.gameObject;
+		Assert.True(first.activeSelf && !second.activeSelf && !game.activeSelf);
+		player.transform.position = new Vector3(0, 0, 300);
+		EngineLoop.Step(Dt);
+		EngineLoop.Step(Dt);
+		Assert.True(!first.activeSelf && second.activeSelf);
+		Vector3 toPlayer = (player.transform.position - second.transform.position).normalized;
+		Assert.InRange(Vector3.Dot(second.transform.forward, toPlayer), 0.999f, 1.001f);
+
+		replay.EnablePhotoCamera();
+		FreeCamera free = (FreeCamera)UnityEngine.Object.FindObjectOfType(typeof(FreeCamera));
+		Assert.True(replay.InPhotoMode && free.gameObject.activeSelf && !second.activeSelf);
+		Assert.Equal(cameras.ThirdPersonCameras[0].transform.position, free.transform.position);
+		replay.DisablePhotoCamera();
+		Assert.True(!free.gameObject.activeSelf && second.activeSelf);
+		replay.DisableReplayCameras();
+		Assert.True(!second.activeSelf && game.activeSelf);
+	}
+
+	static void Confirm(InGameTutorialManager tutorial, InGameTutorialState next)
+	{
+		Input.SetKey(KeyCode.Return, true);
+		EngineLoop.Step(Dt);
+		Input.SetKey(KeyCode.Return, false);
+		EngineLoop.Step(Dt);
+		Assert.Equal(next, tutorial.State);
+	}
+
+	[Fact]
+	public void TheTutorialRunsFromWelcomeToGoodByeDrivenByTheControlsAndSendsAStallingPlayerBack()
+	{
+		GameSetupInfo setup = GameSetupInfo.Instance;
+		setup.GenerateTutorialSetupInfo();
+		RaceManager race = Load("babyroom3");
+		InGameTutorialManager tutorial = (InGameTutorialManager)UnityEngine.Object.FindObjectOfType(typeof(InGameTutorialManager));
+		InGameTutorialScreen screen = race.tutorialScreen;
+		Car car = race.GetLocalPlayer().CarComponent;
+		Assert.True(screen.gameObject.activeSelf && Time.timeScale == 0);
+		Assert.Equal(Localization.instance.Get("Tutorial_Welcome_Title"), screen.TitleText);
+		Confirm(tutorial, InGameTutorialState.ThrottleBrake);
+		Assert.True(screen.arrowsPic.enabled && screen.rightTriggerPic.enabled && !screen.buttonAPic.enabled);
+		Confirm(tutorial, InGameTutorialState.Steer);
+		Confirm(tutorial, InGameTutorialState.Steer);
+		Assert.True(!screen.gameObject.activeSelf && Time.timeScale == 1);
+		Assert.Equal(Localization.instance.Get("Tutorial_Steer_HUD_Message"), race.hudMessageLabel.text);
+
+		// 15 s below 50 km/h send the player back to the welcome screen.
+		EngineLoop.Run(15.1f, Dt);
+		Assert.Equal(InGameTutorialState.Welcome, tutorial.State);
+		Confirm(tutorial, InGameTutorialState.ThrottleBrake);
+		Confirm(tutorial, InGameTutorialState.Steer);
+		Confirm(tutorial, InGameTutorialState.Steer);
+
+		Input.SetKey(KeyCode.UpArrow, true);
+		RunUntil(() => race.tutorialProgressBar.sliderValue > 0.5f, 30);
+		Assert.Equal(InGameTutorialState.Steer, tutorial.State);
+		RunUntil(() => tutorial.State == InGameTutorialState.Drift, 30);
+		Confirm(tutorial, InGameTutorialState.Drift);
+		Hold(true, KeyCode.LeftControl, KeyCode.RightArrow);
+		RunUntil(() => tutorial.State == InGameTutorialState.BoostBar, 3);
+		Hold(false, KeyCode.LeftControl, KeyCode.RightArrow);
+		Confirm(tutorial, InGameTutorialState.Boost);
+		Assert.Equal(1, car.BoostBar);
+		Confirm(tutorial, InGameTutorialState.Boost);
+		Input.SetKey(KeyCode.LeftShift, true);
+		RunUntil(() => tutorial.State == InGameTutorialState.PowerUpsAcquire, 4);
+		Input.SetKey(KeyCode.LeftShift, false);
+
+		Confirm(tutorial, InGameTutorialState.PowerUpsAcquire);
+		PickUpItem pickUp = (PickUpItem)UnityEngine.Object.FindObjectOfType(typeof(PickUpItem));
+		pickUp.gameObject.SendMessage("OnTriggerEnter", car.GetComponentInChildren<BoxCollider>());
+		RunUntil(() => tutorial.State == InGameTutorialState.PowerUpsInfo1, 2);
+		Confirm(tutorial, InGameTutorialState.PowerUpsInfo2);
+		Confirm(tutorial, InGameTutorialState.PowerUpsUse);
+		Confirm(tutorial, InGameTutorialState.PowerUpsUse);
+		Input.SetKey(KeyCode.Space, true);
+		RunUntil(() => tutorial.State == InGameTutorialState.GoodBye, 2);
+		Input.SetKey(KeyCode.Space, false);
+
+		Input.SetKey(KeyCode.Return, true);
+		EngineLoop.Step(Dt);
+		Assert.Equal(RaceManager.MenuLevelName, Application.loadedLevelName);
+		Assert.True(UserInfo.Load(0).CareerProgress.InGameTutorialPlayed);
+		Assert.True(SteamSDK.Instance.API.GetAchievement("Tutorial"));
+	}
+
+	static bool Unlocked(AchievementType type)
+	{
+		return SteamSDK.Instance.API.GetAchievement(type.ToString());
+	}
+
+	[Fact]
+	public void EachAchievementUnlocksOnItsRuleAndNotOtherwise()
+	{
+		RaceManager race = StartRace();
+		LogicPlayer player = race.GetLocalPlayer();
+		for (int i = 1; i <= RaceLevel.NodePositions.Length; i++)
+		{
+			player.transform.position = RaceLevel.NodePositions[i % RaceLevel.NodePositions.Length] + new Vector3(0, 0, 10);
+			EngineLoop.Step(Dt);
+		}
+		Assert.Equal(RaceManager.MenuLevelName, Application.loadedLevelName);
+		Assert.True(Unlocked(AchievementType.Winner) && Unlocked(AchievementType.SteadyDriver));
+		Assert.False(Unlocked(AchievementType.WinLikeABoss) || Unlocked(AchievementType.Tutorial) || Unlocked(AchievementType.LongDrift));
+
+		GameSetupInfo setup = GameSetupInfo.Instance;
+		UserStats stats = setup.User.Stats;
+		AchievementsManager achievements = AchievementsManager.Instance;
+		stats.longestDrift = 499;
+		stats.distanceDrifted = 42194;
+		stats.totalMoneySpent = 499999 - setup.User.CareerProgress.MainCurrency;
+		achievements.BackToMenuAfterRace(setup);
+		Assert.False(Unlocked(AchievementType.LongDrift) || Unlocked(AchievementType.MarathonDrifter) || Unlocked(AchievementType.Millionaire));
+		stats.longestDrift = 500;
+		achievements.BackToMenuAfterRace(setup);
+		Assert.True(Unlocked(AchievementType.LongDrift) && !Unlocked(AchievementType.MarathonDrifter));
+		stats.distanceDrifted = 42195;
+		stats.totalMoneySpent++;
+		achievements.BackToMenuAfterRace(setup);
+		Assert.True(Unlocked(AchievementType.MarathonDrifter) && Unlocked(AchievementType.Millionaire));
+
+		// One car of three owned, fully upgraded, is not the whole collection.
+		int[] levels = setup.User.Garage.GetOwnedCarInfo(0).upgradeLevels;
+		for (int i = 0; i < levels.Length; i++)
+		{
+			levels[i] = 1;
+		}
+		achievements.UpgradePurchased(setup);
+		Assert.False(Unlocked(AchievementType.ObsesiveCollector));
+	}
+}
