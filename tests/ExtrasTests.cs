@@ -327,19 +327,34 @@ public class ExtrasTests : GameTest
 		return SteamSDK.Instance.API.GetAchievement(type.ToString());
 	}
 
-	[Fact]
-	public void EachAchievementUnlocksOnItsRuleAndNotOtherwise()
+	/// <summary>
+	/// Round the loop and over the line, ahead of the AI car.
+	/// </summary>
+	static void WinTheRace(LogicPlayer player)
 	{
-		RaceManager race = StartRace();
-		LogicPlayer player = race.GetLocalPlayer();
 		for (int i = 1; i <= RaceLevel.NodePositions.Length; i++)
 		{
 			player.transform.position = RaceLevel.NodePositions[i % RaceLevel.NodePositions.Length] + new Vector3(0, 0, 10);
 			EngineLoop.Step(Dt);
 		}
 		Assert.Equal(RaceManager.MenuLevelName, Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void EachAchievementUnlocksOnItsRuleAndNotOtherwise()
+	{
+		WinTheRace(StartRace().GetLocalPlayer());
 		Assert.True(Unlocked(AchievementType.Winner) && Unlocked(AchievementType.SteadyDriver));
 		Assert.False(Unlocked(AchievementType.WinLikeABoss) || Unlocked(AchievementType.Tutorial) || Unlocked(AchievementType.LongDrift));
+
+		// Over the line first while boosting and drifting.
+		Car car = StartRace().GetLocalPlayer().CarComponent;
+		Input.SetKey(KeyCode.UpArrow, true);
+		EngineLoop.Run(2, Dt);
+		car.BoostBar = 1;
+		Hold(true, KeyCode.LeftShift, KeyCode.LeftControl, KeyCode.RightArrow);
+		WinTheRace(car.logicPlayer);
+		Assert.True(Unlocked(AchievementType.WinLikeABoss));
 
 		GameSetupInfo setup = GameSetupInfo.Instance;
 		UserStats stats = setup.User.Stats;

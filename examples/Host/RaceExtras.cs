@@ -66,16 +66,7 @@ public static class RaceExtras
 			return;
 		}
 
-		InGameTutorialScreen screen = Child<InGameTutorialScreen>(hud, "InGameTutorialScreen");
-		screen.titleLabel = Child<UILabel>(screen.gameObject, "Title");
-		screen.mainTextLabel = Child<UILabel>(screen.gameObject, "MainText");
-		foreach (System.Reflection.FieldInfo field in typeof(InGameTutorialScreen).GetFields())
-		{
-			if (field.FieldType == typeof(UIWidget))
-			{
-				field.SetValue(screen, Child<UISprite>(screen.gameObject, field.Name));
-			}
-		}
+		InGameTutorialScreen screen = MenuLevel.AddScreen<InGameTutorialScreen>(hud);
 		screen.gameObject.SetActive(false);
 		raceManager.tutorialScreen = screen;
 		new GameObject("InGameTutorialManager").AddComponent<InGameTutorialManager>();
