@@ -114,6 +114,7 @@ public class RaceManager : MonoBehaviour
 		{
 			raceFinished = true;
 			FillResults();
+			AchievementsManager.Instance.GameFinished(this, GameSetupInfo.Instance);
 			GoBackToMenu(RaceFinishReason.Finished);
 		}
 	}
@@ -135,7 +136,7 @@ public class RaceManager : MonoBehaviour
 
 	/// <summary>
 	/// Notes when each result speed is reached (-1 for one not reached in StatsMaxRunTime), then stores
-	/// the times and runs the next combination; after the last one the results are saved and the menu loaded.
+	/// the times and runs the next combination; after the last one the results are saved and the race goes back to the menu, its race results empty.
 	/// </summary>
 	void UpdateStatsGathering()
 	{
@@ -167,7 +168,8 @@ public class RaceManager : MonoBehaviour
 		}
 		raceFinished = true;
 		statsResults.SaveToFile();
-		Application.LoadLevel(MenuLevelName);
+		GameSetupInfo.Instance.Results.Reset(GameSetupInfo.Instance);
+		GoBackToMenu(RaceFinishReason.Finished);
 	}
 
 	/// <summary>
@@ -222,6 +224,7 @@ public class RaceManager : MonoBehaviour
 		GameSetupInfo setupInfo = GameSetupInfo.Instance;
 		RaceResultsInfo results = setupInfo.Results;
 		results.Reset(setupInfo);
+		results.FinishReason = RaceFinishReason.Finished;
 		for (int i = 0; i < players.Count; i++)
 		{
 			results.FinishingPositions[i] = playersSortedByPos.IndexOf(players[i]);
@@ -240,10 +243,6 @@ public class RaceManager : MonoBehaviour
 	{
 		GameSetupInfo setupInfo = GameSetupInfo.Instance;
 		setupInfo.Results.FinishReason = reason;
-		if (raceFinished)
-		{
-			AchievementsManager.Instance.GameFinished(this, setupInfo);
-		}
 		setupInfo.User.UpdateInfoAfterRace();
 		AchievementsManager.Instance.BackToMenuAfterRace(setupInfo);
 		// A race left from the tutorial's last screen is paused; the menu runs at normal speed.
