@@ -130,7 +130,7 @@ public class OnlineTests : GameTest
 		OpenLobby();
 		OnlineLobby lobby = OnlineManager.Instance.Lobby;
 		Steam.AddLobbyMember(lobby.LobbyId, RemoteId, "Remote");
-		Application.RegisterLevel(lobby.Track, () => { });
+		RaceLevel.Register();
 		EngineLoop.Run(31);
 
 		GameSetupInfo setup = GameSetupInfo.Instance;
@@ -139,5 +139,6 @@ public class OnlineTests : GameTest
 		Assert.Equal(new[] { SteamSDK.Instance.API.UserName, "Remote" }, setup.Players.Take(2).Select(player => player.Name));
 		Assert.Equal(InputType.Online, setup.Players[1].InputType);
 		Assert.Equal(8, setup.Players.Count);
+		Assert.Equal(8, ((RaceManager)Object.FindObjectOfType(typeof(RaceManager))).NumPlayers);
 	}
 }
