@@ -217,7 +217,8 @@ public class RaceManager : MonoBehaviour
 
 	/// <summary>
 	/// The local player's results: time, score (one point per rival beaten) and the stats of its car;
-	/// every player's finishing position, by player index.
+	/// every player's finishing position, the local player's first (where the results screen and the
+	/// achievements read it), then the others' by player index.
 	/// </summary>
 	void FillResults()
 	{
@@ -225,14 +226,17 @@ public class RaceManager : MonoBehaviour
 		RaceResultsInfo results = setupInfo.Results;
 		results.Reset(setupInfo);
 		results.FinishReason = RaceFinishReason.Finished;
-		for (int i = 0; i < players.Count; i++)
+		LogicPlayer localPlayer = GetLocalPlayer();
+		List<LogicPlayer> order = new List<LogicPlayer>(players);
+		order.Remove(localPlayer);
+		order.Insert(0, localPlayer);
+		for (int i = 0; i < order.Count; i++)
 		{
-			results.FinishingPositions[i] = playersSortedByPos.IndexOf(players[i]);
+			results.FinishingPositions[i] = playersSortedByPos.IndexOf(order[i]);
 		}
 
-		LogicPlayer localPlayer = GetLocalPlayer();
 		results.PlayerTime = localPlayer.RaceTime;
-		results.PlayerScore = players.Count - 1 - playersSortedByPos.IndexOf(localPlayer);
+		results.PlayerScore = players.Count - 1 - results.FinishingPositions[0];
 		results.RaceStats.distanceRaced = localPlayer.DistanceRaced;
 		results.RaceStats.distanceDrifted = localPlayer.DistanceDrifted;
 		results.RaceStats.longestDrift = localPlayer.LongestDrift;
