@@ -19,14 +19,7 @@ public class PowerUpTests : GameTest
 	/// </summary>
 	void StartRace()
 	{
-		GameSetupInfo setup = GameSetupInfo.Instance;
-		setup.GenerateDefaultSetupInfo();
-		setup.LevelName = "test_track";
-		setup.Players[0].InputType = InputType.Keyboard;
-		RaceLevel.Register();
-		Application.LoadLevel("test_track");
-		EngineLoop.Step(Dt);
-		RaceManager race = (RaceManager)Object.FindObjectOfType(typeof(RaceManager));
+		RaceManager race = RaceTests.StartRace();
 		player = race.GetLocalPlayer();
 		rival = race.GetLogicPlayer(1);
 	}
@@ -84,9 +77,17 @@ public class PowerUpTests : GameTest
 		Assert.Equal(new[] { typeof(PowerUpAcquiredMetrics), typeof(PowerUpUsedMetrics) }, Metrics.Skip(first).Select(m => m.GetType()));
 		Assert.True(Metrics.Skip(first).All(m => m.Player == player && m.PowerUp == PowerUpType.Mine));
 
-		// It comes back; a player holding a power-up doesn't take it.
+		// It comes back; a player holding a power-up doesn't take it. The manager switches them off
+		// and puts them back at once.
 		EngineLoop.Run(item.timeToRespawn, Dt);
 		Assert.True(item.collider.enabled && item.renderer.enabled);
+		PickUpManager manager = (PickUpManager)Object.FindObjectOfType(typeof(PickUpManager));
+		manager.EnablePickUps(false);
+		Assert.False(item.gameObject.activeSelf);
+		manager.EnablePickUps(true);
+		Touch(item, rival);
+		manager.RespawnPickUps();
+		Assert.True(item.gameObject.activeSelf && item.collider.enabled && item.renderer.enabled);
 		player.PowerUpMgr.ForceAcquirePowerUp(PowerUpType.Missile);
 		Touch(item, player);
 		Assert.Equal(PowerUpType.Missile, player.CurrentPowerUpType);
@@ -114,9 +115,12 @@ public class PowerUpTests : GameTest
 	{
 		StartRace();
 		OilSpill oil = Drop<OilSpill>(PowerUpType.OilSpill);
-		// On the ground's top, not at the point 0.1 above the car it was looked for from.
+		// On the ground's top, not at the point 0.1 above the car it was looked for from; the player's
+		// camera looks at it for a moment.
 		Assert.Equal(0.0f, oil.transform.position.y, 3);
 		Assert.InRange(oil.transform.localScale.x, 0.01f, 0.5f);
+		Transform cam = ((CameraManager)Object.FindObjectOfType(typeof(CameraManager))).GetPlayerGameCameraObj(0).transform;
+		Assert.True(Vector3.Dot(cam.forward, (oil.transform.position - cam.position).normalized) > 0.99999f);
 
 		// Both slide sideways; the rival's slippery wheels hold it less.
 		int first = Metrics.Count;
@@ -132,6 +136,12 @@ public class PowerUpTests : GameTest
 		Assert.Equal(1.0f, oil.transform.localScale.x);
 		EngineLoop.Run(17, Dt);
 		Assert.InRange(oil.transform.localScale.x, 0.01f, 0.99f);
+		Assert.True(Vector3.Dot(cam.forward, (oil.transform.position - cam.position).normalized) < 0.9999f);
+		// The rival's wheels hold again.
+		player.rigidbody.velocity = 10 * player.transform.right;
+		rival.rigidbody.velocity = 10 * rival.transform.right;
+		EngineLoop.Run(0.1f, Dt);
+		Assert.Equal(player.rigidbody.velocity.magnitude, rival.rigidbody.velocity.magnitude, 3);
 		EngineLoop.Run(2, Dt);
 		Assert.True(oil == null);
 	}

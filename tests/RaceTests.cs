@@ -10,14 +10,16 @@ public class RaceTests : GameTest
 	const float Dt = 0.02f;
 
 	/// <summary>
-	/// A quick race on test_track: the keyboard player in a Jeep against one AI car, over one lap.
+	/// A quick race on test_track over one lap: the local player (player local in the setup, the
+	/// other AI) with the given input against one AI car.
 	/// </summary>
-	static RaceManager StartRace()
+	internal static RaceManager StartRace(InputType input = InputType.Keyboard, int local = 0)
 	{
 		GameSetupInfo setup = GameSetupInfo.Instance;
 		setup.GenerateDefaultSetupInfo();
 		setup.LevelName = "test_track";
-		setup.Players[0].InputType = InputType.Keyboard;
+		setup.Players[0].InputType = InputType.AI;
+		setup.Players[local].InputType = input;
 		RaceLevel.Register();
 		Application.LoadLevel("test_track");
 		EngineLoop.Step(Dt);
@@ -55,26 +57,27 @@ public class RaceTests : GameTest
 	[Fact]
 	public void DriftingFillsTheBoostBarRaisingBoostBarFullOnceAndBoostingDrainsItAndSpeedsTheCar()
 	{
-		Car car = StartRace().GetLocalPlayer().CarComponent;
+		// Driven with the first controller's axes and buttons.
+		Car car = StartRace(InputType.Controller1).GetLocalPlayer().CarComponent;
 		int full = 0;
 		car.BoostBarFull += c => full++;
-		Input.SetKey(KeyCode.UpArrow, true);
+		Input.SetAxis("Vertical1", 1);
 		EngineLoop.Run(3, Dt);
-		Input.SetKey(KeyCode.LeftControl, true);
-		Input.SetKey(KeyCode.RightArrow, true);
+		Input.SetButton("Drift1", true);
+		Input.SetAxis("Horizontal1", 1);
 		EngineLoop.Run(1, Dt);
 		Assert.True(car.drifting && car.BoostBar > 0 && car.BoostBar < 1);
 		EngineLoop.Run(5, Dt);
 		Assert.Equal(1, car.BoostBar);
 		Assert.Equal(1, full);
 
-		Input.SetKey(KeyCode.LeftControl, false);
-		Input.SetKey(KeyCode.RightArrow, false);
+		Input.SetButton("Drift1", false);
+		Input.SetAxis("Horizontal1", 0);
 		EngineLoop.Run(1, Dt);
 		float speed = car.groundSpeed;
 		EngineLoop.Run(1, Dt);
 		float gainWithoutBoost = car.groundSpeed - speed;
-		Input.SetKey(KeyCode.LeftShift, true);
+		Input.SetButton("Boost1", true);
 		speed = car.groundSpeed;
 		EngineLoop.Run(1, Dt);
 		Assert.True(car.boosting && car.BoostBar < 1);
@@ -82,11 +85,40 @@ public class RaceTests : GameTest
 	}
 
 	[Fact]
+	public void AnExplosionTakesTheControlsWhileItsSpinFadesAndResetCarClearsItsEffects()
+	{
+		Car car = StartRace().GetLocalPlayer().CarComponent;
+		Vector3 forward = car.transform.forward;
+		Input.SetKey(KeyCode.UpArrow, true);
+		// A spin of a radian a second, for a second and then fading out over the next.
+		car.AffectedByExplosion(Vector3.zero, new Vector3(0, 1, 0), 2, 1);
+		EngineLoop.Run(1.9f, Dt);
+		Assert.Equal(0, car.groundSpeed);
+		// 1.5 radians: about 86 degrees.
+		Assert.InRange(Vector3.Dot(forward, car.transform.forward), -0.03f, 0.17f);
+		EngineLoop.Run(0.2f, Dt);
+		Assert.True(car.groundSpeed > 0);
+
+		car.SetSlipperyWheels(0, 10);
+		car.AffectedByExplosion(Vector3.zero, Vector3.zero, 10, 5);
+		car.ResetCar();
+		Assert.Equal(0, car.groundSpeed);
+		EngineLoop.Run(0.2f, Dt);
+		Assert.True(car.groundSpeed > 1);
+	}
+
+	[Fact]
 	public void PlayersAreSortedByProgressInLapsAndFinishingFillsTheResultsAndGoesBackToTheMenu()
 	{
+		// The local player is the second of the setup, in its own colour.
 		MenuLevel.Register();
-		RaceManager race = StartRace();
-		LogicPlayer player = race.GetLocalPlayer(), rival = race.GetLogicPlayer(1);
+		RaceManager race = StartRace(InputType.Keyboard, 1);
+		LogicPlayer player = race.GetLocalPlayer(), rival = race.GetLogicPlayer(0);
+		GameSetupInfo setup = GameSetupInfo.Instance;
+		UserInfo user = setup.User;
+		Assert.Same(player, race.GetLogicPlayer(1));
+		Assert.Equal(setup.Players[1].VehicleInfo.VehicleColor, player.GetComponentInChildren<Renderer>().material.color);
+		Assert.Equal(setup.Players[0].VehicleInfo.VehicleColor, rival.GetComponentInChildren<Renderer>().material.color);
 		Track track = (Track)Object.FindObjectOfType(typeof(Track));
 		Assert.True(player.RaceProgress < 0 && rival.RaceProgress < 0);
 
@@ -107,9 +139,11 @@ public class RaceTests : GameTest
 		Assert.Equal(RaceManager.MenuLevelName, Application.loadedLevelName);
 		RaceResultsInfo results = GameSetupInfo.Instance.Results;
 		Assert.Equal(RaceFinishReason.Finished, results.FinishReason);
+		// The local player's position comes first; the user's stats took the race.
 		Assert.Equal(new[] { 0, 1 }, results.FinishingPositions);
 		Assert.Equal(1, results.PlayerScore);
 		Assert.True(results.PlayerTime > 0 && results.RaceStats.fastestLap > 0 && results.RaceStats.fastestLap <= results.PlayerTime);
+		Assert.Equal(results.PlayerTime, user.Stats.timeRaced);
 	}
 
 	[Fact]
