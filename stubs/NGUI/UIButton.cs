@@ -10,13 +10,10 @@ public class UIButton : MonoBehaviour
 	/// </summary>
 	public bool isEnabled { get; set; } = true;
 
-	public bool hovered { get; private set; }
-
 	/// <summary>
-	/// Shows the button as hovered (or not) without the mouse, for keyboard and gamepad focus.
+	/// Shows the button as hovered (or not) without the mouse, for keyboard and gamepad focus; nothing is drawn here.
 	/// </summary>
 	public void ForceHover(bool hover)
 	{
-		hovered = hover;
 	}
 }

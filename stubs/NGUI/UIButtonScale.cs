@@ -3,10 +3,10 @@ using UnityEngine;
 
 public class UIButtonScale : MonoBehaviour
 {
-	public bool focused { get; private set; }
-
+	/// <summary>
+	/// Scales the widget up while it has the focus; nothing is drawn here.
+	/// </summary>
 	public void FocusWidget(bool focus)
 	{
-		focused = focus;
 	}
 }

@@ -11,11 +11,6 @@ public class SteamCloudStorage
 		return true;
 	}
 
-	public bool FileExists(string name)
-	{
-		return files.ContainsKey(name);
-	}
-
 	/// <summary>
 	/// Opens a file for ReadFile; false when there is no such file.
 	/// </summary>

@@ -14,6 +14,8 @@ public class SteamLeaderboards
 
 	SteamAPI api;
 	Dictionary<string, Dictionary<ulong, Entry>> boards = new Dictionary<string, Dictionary<ulong, Entry>>();
+	// The board found last, the one scores are uploaded to.
+	string currentLeaderboard;
 
 	public event SteamAPIEventDelegate LeaderboardFoundEvent;
 	public event SteamAPIEventDelegate ErrorDownloadingLeaderboardEvent;
@@ -22,11 +24,6 @@ public class SteamLeaderboards
 	{
 		this.api = api;
 	}
-
-	/// <summary>
-	/// The board found last, the one scores are uploaded to.
-	/// </summary>
-	public string CurrentLeaderboard { get; private set; }
 
 	/// <summary>
 	/// Finds the board, creating it when missing; a board needs a name.
@@ -42,7 +39,7 @@ public class SteamLeaderboards
 		{
 			boards[name] = new Dictionary<ulong, Entry>();
 		}
-		CurrentLeaderboard = name;
+		currentLeaderboard = name;
 		Raise(LeaderboardFoundEvent);
 	}
 
@@ -51,12 +48,12 @@ public class SteamLeaderboards
 	/// </summary>
 	public void UploadLeaderboardScore(int score, int extra)
 	{
-		if ( CurrentLeaderboard == null )
+		if ( currentLeaderboard == null )
 		{
 			Raise(ErrorDownloadingLeaderboardEvent);
 			return;
 		}
-		Dictionary<ulong, Entry> board = boards[CurrentLeaderboard];
+		Dictionary<ulong, Entry> board = boards[currentLeaderboard];
 		Entry entry;
 		if ( !board.TryGetValue(api.SteamId, out entry) || score < entry.score )
 		{

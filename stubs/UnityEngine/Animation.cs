@@ -10,10 +10,5 @@ namespace UnityEngine
 			isPlaying = enabled;
 			return isPlaying;
 		}
-
-		public void Stop()
-		{
-			isPlaying = false;
-		}
 	}
 }

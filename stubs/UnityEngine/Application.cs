@@ -10,8 +10,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> levels = new Dictionary<string, Action>();
 
 		public static string loadedLevelName { get; private set; } = "";
-		public static bool isEditor { get { return false; } }
-		public static bool isQuitting { get; private set; }
 
 		public static string persistentDataPath
 		{
@@ -61,15 +59,9 @@ namespace UnityEngine
 			levels[name]();
 		}
 
-		public static void Quit()
-		{
-			isQuitting = true;
-		}
-
 		internal static void Clear()
 		{
 			loadedLevelName = "";
-			isQuitting = false;
 		}
 	}
 }

@@ -3,15 +3,9 @@ namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		public AudioClip()
-		{
-		}
-
 		public AudioClip(string name)
 		{
 			this.name = name;
 		}
-
-		public float length { get; set; } = 1;
 	}
 }

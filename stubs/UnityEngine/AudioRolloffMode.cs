@@ -4,7 +4,6 @@ namespace UnityEngine
 	public enum AudioRolloffMode
 	{
 		Logarithmic,
-		Linear,
-		Custom
+		Linear
 	}
 }

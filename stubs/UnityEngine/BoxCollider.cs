@@ -6,23 +6,23 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 
-		internal override bool Raycast(Ray ray, float maxDistance, out RaycastHit hit)
+		internal override bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit)
 		{
 			hit = new RaycastHit();
 			Vector3 half = Vector3.Scale(transform.lossyScale, size) * 0.5f;
 			Vector3 c = transform.TransformPoint(center);
 			float top = c.y + System.Math.Abs(half.y);
-			if (ray.direction.y >= 0 || ray.origin.y < top)
+			if (direction.y >= 0 || origin.y < top)
 			{
 				return false;
 			}
-			float distance = (top - ray.origin.y) / ray.direction.y;
-			Vector3 point = ray.GetPoint(distance);
-			if (distance > maxDistance || System.Math.Abs(point.x - c.x) > System.Math.Abs(half.x) || System.Math.Abs(point.z - c.z) > System.Math.Abs(half.z))
+			float distance = (top - origin.y) / direction.y;
+			Vector3 point = origin + direction * distance;
+			if (System.Math.Abs(point.x - c.x) > System.Math.Abs(half.x) || System.Math.Abs(point.z - c.z) > System.Math.Abs(half.z))
 			{
 				return false;
 			}
-			hit = new RaycastHit { point = new Vector3(point.x, top, point.z), normal = Vector3.up, distance = distance, collider = this };
+			hit = new RaycastHit { point = new Vector3(point.x, top, point.z), normal = Vector3.up, distance = distance };
 			return true;
 		}
 	}

@@ -5,10 +5,9 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		// The ray's hit point on this collider, if any; plain colliders have no shape.
-		internal virtual bool Raycast(Ray ray, float maxDistance, out RaycastHit hit)
+		internal virtual bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit)
 		{
 			hit = new RaycastHit();
 			return false;

@@ -13,6 +13,5 @@ namespace UnityEngine
 		public Collider collider { get; private set; }
 		public Vector3 relativeVelocity { get; private set; }
 		public ContactPoint[] contacts { get; private set; }
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 	}
 }

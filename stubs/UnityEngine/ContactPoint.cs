@@ -5,7 +5,5 @@ namespace UnityEngine
 	{
 		public Collider thisCollider { get; set; }
 		public Collider otherCollider { get; set; }
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 	}
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
 			{
 				Time.deltaTime = dt * Time.timeScale;
 				Time.time += Time.deltaTime;
-				Time.realtimeSinceStartup += dt;
-				Time.frameCount++;
 				List<Component> scripts = new List<Component>();
 				foreach (GameObject go in scene.ToArray())
 				{
@@ -158,7 +156,6 @@ namespace UnityEngine
 			Time.timeScale = 1;
 			Time.time = 0;
 			Time.deltaTime = 0;
-			Time.frameCount = 0;
 			Input.Clear();
 			Application.Clear();
 		}

@@ -11,16 +11,10 @@ namespace UnityEngine
 		Transform ownTransform;
 
 		public int layer { get; set; }
-		public string tag { get; set; }
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string name)
 		{
 			this.name = name;
-			tag = "Untagged";
 			ownTransform = (Transform)AddComponentRaw(typeof(Transform));
 			EngineLoop.scene.Add(this);
 		}
@@ -111,11 +105,6 @@ namespace UnityEngine
 		{
 			T[] found = GetComponentsInChildren<T>(false);
 			return found.Length > 0 ? found[0] : null;
-		}
-
-		public T[] GetComponentsInChildren<T>() where T : Component
-		{
-			return GetComponentsInChildren<T>(false);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component

@@ -6,7 +6,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), previousKeys = new HashSet<KeyCode>();
-		static readonly HashSet<string> buttons = new HashSet<string>(), previousButtons = new HashSet<string>();
+		static readonly HashSet<string> buttons = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		// Stand-in only: what the player holds from now on.
@@ -27,10 +27,7 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !previousKeys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && previousKeys.Contains(key); }
 		public static bool GetButton(string buttonName) { return buttons.Contains(buttonName); }
-		public static bool GetButtonDown(string buttonName) { return buttons.Contains(buttonName) && !previousButtons.Contains(buttonName); }
-		public static bool GetButtonUp(string buttonName) { return !buttons.Contains(buttonName) && previousButtons.Contains(buttonName); }
 
 		public static float GetAxis(string axisName)
 		{
@@ -38,13 +35,11 @@ namespace UnityEngine
 			return axes.TryGetValue(axisName, out value) ? value : 0;
 		}
 
-		// The end of a frame: what is held now is the previous state of the next frame's Down/Up edges.
+		// The end of a frame: what is held now is the previous state of the next frame's GetKeyDown.
 		internal static void EndFrame()
 		{
 			previousKeys.Clear();
 			previousKeys.UnionWith(keys);
-			previousButtons.Clear();
-			previousButtons.UnionWith(buttons);
 		}
 
 		internal static void Clear()
@@ -52,7 +47,6 @@ namespace UnityEngine
 			keys.Clear();
 			previousKeys.Clear();
 			buttons.Clear();
-			previousButtons.Clear();
 			axes.Clear();
 		}
 	}

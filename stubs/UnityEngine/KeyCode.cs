@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None,
 		Return,
 		Space,
 		KeypadEnter,
@@ -11,28 +10,13 @@ namespace UnityEngine
 		RightControl,
 		LeftShift,
 		RightShift,
-		LeftAlt,
-		RightAlt,
 		F1,
 		F2,
-		F3,
-		F4,
-		F5,
 		UpArrow,
 		DownArrow,
 		LeftArrow,
 		RightArrow,
 		Escape,
-		Backspace,
-		Tab,
-		Delete,
-		A,
-		D,
-		S,
-		W,
-		Alpha1,
-		Alpha2,
-		Alpha3,
-		Alpha4
+		Backspace
 	}
 }

@@ -84,7 +84,6 @@ namespace UnityEngine
 			map[source] = clone;
 			clone.activeSelfFlag = source.activeSelf;
 			clone.layer = source.layer;
-			clone.tag = source.tag;
 			Transform st = source.transform, ct = clone.transform;
 			map[st] = ct;
 			ct.SetParentRaw(parent);

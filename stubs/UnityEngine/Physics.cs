@@ -3,7 +3,8 @@ namespace UnityEngine
 {
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		// The nearest hit of the ray on an enabled collider.
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit();
 			bool found = false;
@@ -11,28 +12,13 @@ namespace UnityEngine
 			{
 				Collider c = (Collider)o;
 				RaycastHit hit;
-				if (c.enabled && c.Raycast(ray, maxDistance, out hit) && (!found || hit.distance < hitInfo.distance))
+				if (c.enabled && c.Raycast(origin, direction.normalized, out hit) && (!found || hit.distance < hitInfo.distance))
 				{
 					hitInfo = hit;
 					found = true;
 				}
 			}
 			return found;
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-		{
-			return Raycast(ray, out hitInfo, float.PositiveInfinity);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, float.PositiveInfinity);
 		}
 	}
 }

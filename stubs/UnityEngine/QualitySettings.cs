@@ -17,12 +17,7 @@ namespace UnityEngine
 
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
 		{
-			level = Mathf.Clamp(index, 0, names.Length - 1);
-		}
-
-		public static void SetQualityLevel(int index)
-		{
-			SetQualityLevel(index, true);
+			level = index;
 		}
 	}
 }

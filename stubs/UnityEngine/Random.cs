@@ -17,17 +17,10 @@ namespace UnityEngine
 			}
 		}
 
-		public static float value { get { return (float)generator.NextDouble(); } }
-
 		// The maximum is exclusive.
 		public static int Range(int min, int max)
 		{
 			return min >= max ? min : generator.Next(min, max);
-		}
-
-		public static float Range(float min, float max)
-		{
-			return min + (max - min) * value;
 		}
 	}
 }

@@ -6,7 +6,5 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static float timeScale { get; set; } = 1;
-		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get; internal set; }
 	}
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		// Setting it keeps the world position, rotation and scale; a child put under an asset becomes part of it.
 		public Transform parent
@@ -83,11 +82,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			return Vector3.Scale(Inverse(lossyScale), Quaternion.Inverse(rotation) * (point - position));
-		}
-
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
 		}
 
 		public void LookAt(Vector3 worldPosition)
