@@ -169,15 +169,11 @@ public class NGUIOnlineLobbyScreen : NGUIBaseScreen
 	void OnEnable()
 	{
 		OnlineManager.Instance.StateCancelledEvent += OnOnlineStateCancelled;
-		OnlineManager.Instance.PrepareForLaunchEvent += OnPrepareForLaunch;
-		OnlineManager.Instance.LaunchGameEvent += OnLaunchGame;
 	}
 	
 	void OnDisable()
 	{
 		OnlineManager.Instance.StateCancelledEvent -= OnOnlineStateCancelled;
-		OnlineManager.Instance.PrepareForLaunchEvent -= OnPrepareForLaunch;
-		OnlineManager.Instance.LaunchGameEvent -= OnLaunchGame;
 	}
 	
 	public override void PostActivation()

@@ -31,8 +31,6 @@ public class OnlineManager : MonoBehaviour
 	public event OnlineManagerEventDelegate LobbiesListFoundEvent;
 	public event OnlineManagerEventDelegate PlayerCreatedLobbyEvent;
 	public event OnlineManagerEventDelegate PlayerJoinedLobbyEvent;
-	public event OnlineManagerEventDelegate PrepareForLaunchEvent;
-	public event OnlineManagerEventDelegate LaunchGameEvent;
 	public event OnlineStateCancelledDelegate StateCancelledEvent;
 	
 	private OnlineState state = OnlineState.Idle;
@@ -142,25 +140,13 @@ public class OnlineManager : MonoBehaviour
 	
 	private void UpdateLobby()
 	{
-		OnlineLobbyState lastLobbyState = lobby.State;
 		lobby.Update( Time.deltaTime );
 		
-		if( lastLobbyState != OnlineLobbyState.FinalCountdown && lobby.State == OnlineLobbyState.FinalCountdown &&
-			PrepareForLaunchEvent != null )
-		{
-			PrepareForLaunchEvent( this );
-		}
-		
-		// Only the lobby's owner starts the race; the other members follow it.
+		// Only the lobby's owner starts the race.
 		if( lobby.Timer <= 0.0f && lobby.IsOwner )
 		{
 			state = OnlineState.InRace;
 			GameSetupInfo.Instance.FillOnlineRace( lobby );
-			
-			if( LaunchGameEvent != null )
-			{
-				LaunchGameEvent( this );
-			}
 			Application.LoadLevel( GameSetupInfo.Instance.LevelName );
 		}
 	}
