@@ -117,8 +117,7 @@ public class MenuManager : MonoBehaviour
 	private void ShowScreen(ScreenType type)
 	{
 		// Pending notifications are shown before the career screen, one each time.
-		if ( type == ScreenType.CareerMain && NotificationSystem.Instance.AnyNotificationScreenPending &&
-			 FindScreen(ScreenType.Notification) != null )
+		if ( type == ScreenType.CareerMain && NotificationSystem.Instance.AnyNotificationScreenPending )
 		{
 			type = ScreenType.Notification;
 		}

@@ -213,7 +213,7 @@ public abstract class NGUIBaseScreen : BaseScreen
 	}
 
 	/// <summary>
-	/// With the mouse every button takes clicks again and none shows the focus.
+	/// With the mouse every button takes clicks again.
 	/// </summary>
 	public virtual void EnableMouseControl(bool enable)
 	{
@@ -224,12 +224,7 @@ public abstract class NGUIBaseScreen : BaseScreen
 
 		foreach ( GameObject widget in iterativeWidgets )
 		{
-			UIButton button = widget.GetComponent<UIButton>();
-			if ( button != null )
-			{
-				button.isEnabled = true;
-			}
-			FocusControl(widget, false);
+			widget.GetComponent<UIButton>().isEnabled = true;
 		}
 	}
 
