@@ -79,19 +79,16 @@ public class MenuTests : GameTest
 	{
 		NGUIMainMenuScreen screen = Open<NGUIMainMenuScreen>(ScreenType.MainMenu);
 		GameSetupInfo.Instance.User.CareerProgress.InGameTutorialPlayed = true;
-		ScreenType[] expected = { ScreenType.CareerMain, ScreenType.SelectTrack, ScreenType.OnlineMessage, ScreenType.TrackEditorMain,
+		ScreenType[] expected = { ScreenType.CareerMain, ScreenType.SelectTrack, ScreenType.LobbyScreen, ScreenType.TrackEditorMain,
 			ScreenType.Options, ScreenType.Extras, ScreenType.ConfirmExit };
 		for ( int item = 0; item < expected.Length; item++ )
 		{
-			if ( item == 2 )
-			{
-				continue;	// the online screens belong to the online tests
-			}
 			menu.ChangeScreen(ScreenType.MainMenu);
 			Settle();
 			SelectMainMenuItem(screen, item);
 			Assert.Equal(expected[item], menu.CurrentScreenType);
 		}
+		OnlineManager.Instance.CancelCurrentOperation();	// leaves the lobby Online made
 
 		// Without Steam, Online is locked.
 		SteamSDK.SetOn(false);
@@ -266,5 +263,9 @@ public class MenuTests : GameTest
 		Settle();
 		Press(KeyCode.Escape);
 		Assert.Equal(ScreenType.MainMenu, menu.CurrentScreenType);
+
+		// A finished stats run has no results to show.
+		info.RaceType = RaceType.StatsGathering;
+		Assert.Equal(ScreenType.InitialScreen, LoadMenu(RaceFinishReason.Finished).CurrentScreenType);
 	}
 }
