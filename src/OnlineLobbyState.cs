@@ -7,5 +7,5 @@ public enum OnlineLobbyState
 {
 	AcceptingNewPlayers,
 	FinalCountdown,
-	PlayerNotInRace,
+	PlayerNotInRace
 }

@@ -10,5 +10,5 @@ public enum OnlineState
 	CreatingLobby,
 	JoiningLobby,
 	InLobby,
-	InRace,
+	InRace
 }
