@@ -94,46 +94,23 @@ public class BinaryDeserializer : IBasicDeserializer
 
     public bool Deserialize(string attribName, ref int value)
     {
-        object stored;
-        if (!current.TryGetValue(attribName, out stored) || !(stored is int))
-        {
-            return false;
-        }
-        value = (int)stored;
-        return true;
+        return Read(attribName, ref value);
     }
 
     public bool Deserialize(string attribName, ref float value)
     {
-        object stored;
-        if (!current.TryGetValue(attribName, out stored) || !(stored is float))
-        {
-            return false;
-        }
-        value = (float)stored;
-        return true;
+        return Read(attribName, ref value);
     }
 
     public bool Deserialize(string attribName, ref string value)
     {
-        object stored;
-        if (!current.TryGetValue(attribName, out stored) || !(stored is string))
-        {
-            return false;
-        }
-        value = (string)stored;
-        return true;
+        return Read(attribName, ref value);
     }
 
     public bool Deserialize(string attribName, ISerializable value)
     {
-        object stored;
         Dictionary<string, object> child = null;
-        if (current.TryGetValue(attribName, out stored))
-        {
-            child = stored as Dictionary<string, object>;
-        }
-        if (child == null)
+        if (!Read(attribName, ref child))
         {
             return false;
         }
@@ -142,5 +119,19 @@ public class BinaryDeserializer : IBasicDeserializer
         bool loaded = value.Deserialize(this);
         current = parent;
         return loaded;
+    }
+
+    /// <summary>
+    /// Sets the value only when the current object holds that name with a value of that type.
+    /// </summary>
+    private bool Read<T>(string attribName, ref T value)
+    {
+        object stored;
+        if (!current.TryGetValue(attribName, out stored) || !(stored is T))
+        {
+            return false;
+        }
+        value = (T)stored;
+        return true;
     }
 }

@@ -15,10 +15,6 @@ public class BinarySerializer : IBasicSerializer
 
     private BinaryWriter writer;
 
-    public BinarySerializer()
-    {
-    }
-
     public bool SaveToMemory(ISerializable obj, out byte[] buffer)
     {
         MemoryStream stream = new MemoryStream();

@@ -6,14 +6,6 @@ using UnityEngine;
 /// </summary>
 public class DifficultyConfig
 {
-    public DifficultyConfig()
-    {
-        Difficulty = 0.5f;
-        MaxOffsetUp = 0.4f;
-        MaxOffsetDown = 0.25f;
-        TargetsOffset = 0.0f;
-    }
-
     public float Difficulty { get; set; }
     public float MaxOffsetUp { get; set; }
     public float MaxOffsetDown { get; set; }

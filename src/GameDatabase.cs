@@ -55,12 +55,6 @@ public class GameDatabase
     {
         List<string[]> records = new List<string[]>();
         TextAsset asset = Resources.Load(resourceName) as TextAsset;
-        if (asset == null)
-        {
-            Debug.LogError("Missing database table: " + resourceName);
-            return records;
-        }
-
         foreach (string rawLine in asset.text.Split('\n'))
         {
             string line = rawLine.Trim();

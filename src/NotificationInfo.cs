@@ -11,10 +11,6 @@ public class NotificationInfo
     public string skin = string.Empty;
     public VehicleClass vehicleClass;
 
-    public NotificationInfo()
-    {
-    }
-
     /// <summary>
     /// The localized text telling what was unlocked; empty when there is no notification.
     /// </summary>

@@ -75,10 +75,6 @@ public class PaintjobsTable
     /// </summary>
     public void GetListOfUnlockedPaintjobIndexessForVehicle(string vehicleName, ref List<int> indexes)
     {
-        if (indexes == null)
-        {
-            indexes = new List<int>();
-        }
         indexes.Clear();
         int index = 0;
         foreach (PaintjobEntry entry in entries)

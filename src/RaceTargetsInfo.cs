@@ -24,12 +24,6 @@ public class RaceTargetsInfo
     public void GenerateTargetTimesForTimeTrial(GameSetupInfo setupInfo)
     {
         TracksTable.TrackEntry track = GameDatabase.Instance.Tracks[setupInfo.LevelName];
-        if (track == null)
-        {
-            Debug.LogWarning("No target times for " + setupInfo.LevelName + ": it isn't in the tracks database");
-            Clear();
-            return;
-        }
 
         // Difficulty 0 gives 20% more than the target lap time, 1 gives 10% less
         DifficultyConfig difficulty = setupInfo.DifficultyInfo;

@@ -3,7 +3,8 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Writes save files to disk and keeps a copy in the Steam cloud under the file's name.
+/// Writes save files to disk and, with saveToSteamCloud while Steam is on, a copy to the Steam cloud
+/// under the file's name; steamCloudOnly skips the file on disk.
 /// </summary>
 public static class SaveSystem
 {
@@ -13,11 +14,6 @@ public static class SaveSystem
         {
             try
             {
-                string directory = Path.GetDirectoryName(fullPath);
-                if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
-                {
-                    Directory.CreateDirectory(directory);
-                }
                 File.WriteAllBytes(fullPath, buffer);
             }
             catch (Exception e)
@@ -29,7 +25,7 @@ public static class SaveSystem
         if (saveToSteamCloud && SteamSDK.Instance != null && SteamSDK.Instance.API != null)
         {
             SteamCloudStorage cloudStorage = SteamSDK.Instance.API.CloudStorage;
-            if (cloudStorage != null && cloudStorage.IsCloudEnabled())
+            if (cloudStorage.IsCloudEnabled())
             {
                 cloudStorage.WriteFile(Path.GetFileName(fullPath), buffer);
             }
