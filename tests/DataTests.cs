@@ -133,7 +133,7 @@ public class DataTests : GameTest
     [Fact]
     public void CareerEventSetsClassLapsFieldAndAffordableBotUpgrades()
     {
-        info.FillRaceInfo(db.Career.GetEvent(3, 0));
+        info.FillRaceInfo(db.Career.GetEvent(2, 0));
 
         Assert.Equal(GameType.Career, info.GameType);
         Assert.Equal("kitchen2", info.LevelName);
