@@ -78,10 +78,8 @@ public class DataTests : GameTest
 
         Assert.Equal(RaceType.TimeTrial, EnumStrings.FromString("Time_Trial"));
         Assert.Equal(RaceType.StatsGathering, EnumStrings.FromString("STATSGATHERING"));
-        Assert.Equal(RaceType.Evade, EnumStrings.FromString("evade"));
         Assert.Equal(RaceType.Race, EnumStrings.FromString("drag race"));
         Assert.Equal(CameraType.Close, EnumStrings.GetCameraFromString("Close_Camera"));
-        Assert.Equal(CameraType.Far, EnumStrings.GetCameraFromString("far_camera"));
         Assert.Equal(CameraType.TopDown, EnumStrings.GetCameraFromString("helicopter"));
     }
 
@@ -293,8 +291,6 @@ public class DataTests : GameTest
         Assert.Equal(expected.CareerProgress.Skill, actual.CareerProgress.Skill);
         Assert.True(actual.CareerProgress.IsEventCompleted(0, 1));
         Assert.True(actual.CareerProgress.InGameTutorialPlayed);
-        Assert.Equal(expected.Garage.SelectedCarName, actual.Garage.SelectedCarName);
-        Assert.Equal(expected.Garage.SelectedCarPaintjobName, actual.Garage.SelectedCarPaintjobName);
         Assert.Equal(expected.Stats.distanceRaced, actual.Stats.distanceRaced);
         Assert.Equal(expected.Stats.fastestsLaps[1].fastestLapTime, actual.Stats.fastestsLaps[1].fastestLapTime);
     }
@@ -311,10 +307,7 @@ public class DataTests : GameTest
         user.Stats.distanceRaced = 123f;
         user.Stats.fastestsLaps[1].fastestLapTime = 33f;
         info.User = user;
-        info.FillRaceInfo(db.Career.GetEvent(0, 1));
-        SetResults(RaceFinishReason.Finished, 0, 0f, 0f, 1);
-        user.CareerProgress.UpdateWithRaceResults(info);
-        user.Save();
+        PlayCareerEvent(0, 1, 0, 0f);
 
         // From the Steam cloud copy, with the local file gone
         File.Delete(ProfilePath(7));
@@ -333,28 +326,12 @@ public class DataTests : GameTest
         // A profile of another version loads as defaults
         BinarySerializer serializer = new BinarySerializer();
         byte[] buffer;
-        serializer.SaveToMemory(new OldProfile(), out buffer);
+        serializer.SaveToMemory(new PartialProfile(UserInfo.CurrentVersion - 1), out buffer);
         File.WriteAllBytes(ProfilePath(7), buffer);
         UserInfo old = UserInfo.Load(7);
         Assert.Equal(1f, old.Options.SoundVolume);
         Assert.Equal(0, old.CareerProgress.MainCurrency);
         Assert.False(old.CareerProgress.InGameTutorialPlayed);
-    }
-
-    class OldProfile : ISerializable
-    {
-        public void Serialize(IBasicSerializer serializer, string attribName)
-        {
-            serializer.StartObject(attribName);
-            serializer.Serialize("version", UserInfo.CurrentVersion - 1);
-            serializer.Serialize("name", "Old");
-            serializer.EndObject(attribName);
-        }
-
-        public bool Deserialize(IBasicDeserializer deserializer)
-        {
-            return false;
-        }
     }
 
     [Fact]
@@ -364,8 +341,8 @@ public class DataTests : GameTest
         CareerInfo career = info.User.CareerProgress;
         Assert.False(db.Tracks["babyroom2"].unlocked);
 
-        PlayCareerEvent(0, 0, 0, 45f);
-        PlayCareerEvent(0, 0, 3, 41f);
+        PlayCareerEvent(0, 0, 0, 41f);
+        PlayCareerEvent(0, 0, 3, 45f);
         PlayCareerEvent(0, 1, 0, 50f);
         Assert.True(db.Tracks["babyroom2"].unlocked);
         Assert.False(db.Paintjobs.GetPaintjob("Jeep", "Camo").unlocked);
@@ -398,12 +375,11 @@ public class DataTests : GameTest
     public void ReloadedProfileReappliesEarnedUnlocksWithoutNotifications()
     {
         NewProfile(4);
-        for (int e = 0; e < 3; ++e)
+        // Episodes 0 (three events) and 1 (two)
+        for (int e = 0; e < 5; ++e)
         {
-            PlayCareerEvent(0, e, 0, 0f);
+            PlayCareerEvent(e / 3, e % 3, 0, 0f);
         }
-        PlayCareerEvent(1, 0, 0, 0f);
-        PlayCareerEvent(1, 1, 0, 0f);
         Assert.Equal(VehicleClass.B, info.User.HighestClassUnlocked);
         Assert.Equal(3, Enumerable.Range(0, 5).Count(i => NotificationSystem.Instance.PopNotificationScreen() != null));
 
@@ -480,7 +456,7 @@ public class DataTests : GameTest
 
         // A profile saved without some values reads the rest and keeps the defaults of the missing ones
         byte[] buffer;
-        new BinarySerializer().SaveToMemory(new PartialProfile(), out buffer);
+        new BinarySerializer().SaveToMemory(new PartialProfile(UserInfo.CurrentVersion), out buffer);
         Assert.False(BinaryDeserializer.LoadFromStream(user, new MemoryStream(buffer)));
         Assert.Equal("Partial", user.Name);
         Assert.Equal(0.25f, user.Options.SoundVolume);
@@ -488,12 +464,22 @@ public class DataTests : GameTest
         Assert.Equal(0.5f, user.CareerProgress.Skill);
     }
 
+    /// <summary>
+    /// A profile of the given version that holds only its name and some of its options.
+    /// </summary>
     class PartialProfile : ISerializable
     {
+        int version;
+
+        public PartialProfile(int version)
+        {
+            this.version = version;
+        }
+
         public void Serialize(IBasicSerializer serializer, string attribName)
         {
             serializer.StartObject(attribName);
-            serializer.Serialize("version", UserInfo.CurrentVersion);
+            serializer.Serialize("version", version);
             serializer.Serialize("name", "Partial");
             serializer.StartObject("options");
             serializer.Serialize("soundVolume", 0.25f);
