@@ -47,21 +47,14 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			GameObject go = Owner(original);
-			if (go == null)
-			{
-				return (Object)original.MemberwiseClone();
-			}
-			return Instantiate(original, go.transform.position, go.transform.rotation);
+			Transform t = Owner(original).transform;
+			return Instantiate(original, t.position, t.rotation);
 		}
 
+		// Clones the GameObject (or the component's GameObject) with its children; the clone of the original is returned.
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			GameObject go = Owner(original);
-			if (go == null)
-			{
-				return (Object)original.MemberwiseClone();
-			}
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject clone = CloneTree(go, null, map);
 			clone.name = go.name + "(Clone)";

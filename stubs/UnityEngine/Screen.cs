@@ -7,7 +7,7 @@ namespace UnityEngine
 
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
-		public static bool fullScreen { get; set; }
+		public static bool fullScreen { get; private set; }
 
 		public static Resolution[] resolutions
 		{
