@@ -15,8 +15,8 @@ public class CameraManager : MonoBehaviour
 	public float focusTime = 1.5f;
 
 	private RaceManager raceManager;
-	private Camera[] topDownCameras = new Camera[0];
-	private Camera[] thirdPersonCameras = new Camera[0];
+	private Camera[] topDownCameras;
+	private Camera[] thirdPersonCameras;
 	private CameraType cameraType;
 	private Transform focusTarget;
 	private float focusTimer;

@@ -1,12 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// A racer: who drives the car on the same object (setup index, name, input type), its power-ups,
+/// A racer: who drives the car on the same object (name, input type), its power-ups,
 /// where it is on the track and the stats of its race.
 /// </summary>
 public class LogicPlayer : MonoBehaviour
 {
-	private int index;
 	private string playerName = string.Empty;
 	private InputType inputType = InputType.Keyboard;
 	private Car car;
@@ -28,7 +27,6 @@ public class LogicPlayer : MonoBehaviour
 	private float longestDrift;
 	private float fastestLap;
 
-	public int Index { get { return index; } }
 	public string Name { get { return playerName; } }
 	public InputType InputType { get { return inputType; } }
 	public bool IsLocalPlayer { get { return BaseInputController.IsLocalPlayer(inputType); } }
@@ -80,9 +78,8 @@ public class LogicPlayer : MonoBehaviour
 	/// <summary>
 	/// Takes the player's place in the race setup.
 	/// </summary>
-	public void Setup(int playerIndex, PlayerSetupInfo setupInfo)
+	public void Setup(PlayerSetupInfo setupInfo)
 	{
-		index = playerIndex;
 		playerName = setupInfo.Name;
 		inputType = setupInfo.InputType;
 	}

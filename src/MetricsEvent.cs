@@ -28,7 +28,6 @@ public abstract class MetricsEvent
 	
 	public override string ToString()
 	{
-		string playerName = (player != null) ? player.name : "-";
-		return string.Format("{0:F2} {1} {2} {3}", time, GetType().Name, playerName, powerUpType);
+		return string.Format("{0:F2} {1} {2} {3}", time, GetType().Name, player.Name, powerUpType);
 	}
 }

@@ -55,7 +55,7 @@ public class RaceManager : MonoBehaviour
 				carRenderer.material.color = playerInfo.VehicleInfo.VehicleColor;
 			}
 			LogicPlayer player = carObj.GetComponent<LogicPlayer>();
-			player.Setup(i, playerInfo);
+			player.Setup(playerInfo);
 			if (!player.IsLocalPlayer)
 			{
 				carObj.GetComponent<CarSoundController>().IsHuman = false;

@@ -12,11 +12,11 @@ public static class PowerUpPrefabs
 	public static void Build(Track track)
 	{
 		Mine mine = Prefab<Mine>("PowerUps/Mine", true);
-		mine.explosionSound = Clip("MineExplosion");
+		mine.explosionSound = new AudioClip("MineExplosion");
 		mine.explosionFX = Child<ParticleSystem>(mine.gameObject, "ExplosionFX");
 		
 		Missile missile = Prefab<Missile>("PowerUps/Missile", true);
-		missile.explosionSound = Clip("MissileExplosion");
+		missile.explosionSound = new AudioClip("MissileExplosion");
 		missile.explosionParent = Child<ParticleSystem>(missile.gameObject, "Explosion").transform;
 		
 		Prefab<OilSpill>("PowerUps/OilSpill", true);
@@ -72,10 +72,5 @@ public static class PowerUpPrefabs
 		GameObject child = new GameObject(name);
 		child.transform.parent = parent.transform;
 		return child.AddComponent<T>();
-	}
-	
-	static AudioClip Clip(string name)
-	{
-		return new AudioClip(name);
 	}
 }

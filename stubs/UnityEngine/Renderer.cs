@@ -13,7 +13,6 @@ namespace UnityEngine
 		public Material material
 		{
 			get { return materials.GetValue(this, r => new Material()); }
-			set { materials.AddOrUpdate(this, value); }
 		}
 	}
 }
