@@ -10,8 +10,8 @@ public class RaceTests : GameTest
 	const float Dt = 0.02f;
 
 	/// <summary>
-	/// A quick race on test_track over one lap: the local player (player local in the setup, the
-	/// other AI) with the given input against one AI car.
+	/// A quick race of two cars on test_track over one lap: the setup's player at index local drives
+	/// with the given input, the other is AI.
 	/// </summary>
 	internal static RaceManager StartRace(InputType input = InputType.Keyboard, int local = 0)
 	{
