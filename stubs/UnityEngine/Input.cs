@@ -12,12 +12,26 @@ namespace UnityEngine
 		// Stand-in only: what the player holds from now on.
 		public static void SetKey(KeyCode key, bool down)
 		{
-			if (down) keys.Add(key); else keys.Remove(key);
+			if (down)
+			{
+				keys.Add(key);
+			}
+			else
+			{
+				keys.Remove(key);
+			}
 		}
 
 		public static void SetButton(string buttonName, bool down)
 		{
-			if (down) buttons.Add(buttonName); else buttons.Remove(buttonName);
+			if (down)
+			{
+				buttons.Add(buttonName);
+			}
+			else
+			{
+				buttons.Remove(buttonName);
+			}
 		}
 
 		public static void SetAxis(string axisName, float value)
