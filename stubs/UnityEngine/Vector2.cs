@@ -10,7 +10,5 @@ namespace UnityEngine
 			this.x = x;
 			this.y = y;
 		}
-
-		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
 	}
 }
