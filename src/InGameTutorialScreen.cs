@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The in-game tutorial's blocking screen: a title, a main text and the pictures of the controls
-/// each lesson shows. While it is shown, the confirm control dismisses it.
+/// each lesson shows. While it is shown, the menus' confirm control dismisses it.
 /// </summary>
 public class InGameTutorialScreen : MonoBehaviour
 {
@@ -50,7 +50,7 @@ public class InGameTutorialScreen : MonoBehaviour
 	private void Update()
 	{
 		// On the press only, so one press dismisses one screen.
-		bool confirmPressed = Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.KeypadEnter);
+		bool confirmPressed = Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetButtonDown(NGUIBaseScreen.AButtonName);
 		if (confirmPressed && ScreenDismissed != null)
 		{
 			ScreenDismissed();
