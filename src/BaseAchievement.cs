@@ -8,7 +8,6 @@ public abstract class BaseAchievement
 {
 	protected BaseAchievement(AchievementsManager manager)
 	{
-		this.manager = manager;
 	}
 
 	public abstract AchievementType Type
@@ -53,8 +52,6 @@ public abstract class BaseAchievement
 	public virtual void OnUpgradePurchased(GameSetupInfo setupInfo)
 	{
 	}
-
-	protected AchievementsManager manager;
 
 	private bool unlocked;
 }

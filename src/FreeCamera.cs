@@ -9,9 +9,6 @@ public class FreeCamera : MonoBehaviour
 	{
 		transform.position = otherCamera.transform.position;
 		transform.rotation = otherCamera.transform.rotation;
-		if (camera != null)
-		{
-			camera.fieldOfView = otherCamera.fieldOfView;
-		}
+		camera.fieldOfView = otherCamera.fieldOfView;
 	}
 }

@@ -278,6 +278,6 @@ public class RaceManager : MonoBehaviour
 	/// </summary>
 	public void UpdateTutorialProgressHUD(float progress)
 	{
-		tutorialProgressBar.sliderValue = Mathf.Clamp01(progress);
+		tutorialProgressBar.sliderValue = progress;
 	}
 }

@@ -67,7 +67,7 @@ public static class PowerUpPrefabs
 		return root.AddComponent<T>();
 	}
 	
-	static T Child<T>(GameObject parent, string name) where T : Component
+	public static T Child<T>(GameObject parent, string name) where T : Component
 	{
 		GameObject child = new GameObject(name);
 		child.transform.parent = parent.transform;

@@ -17,21 +17,21 @@ public static class RaceExtras
 	public static void BuildSounds()
 	{
 		DefaultSoundEffects defaults = new GameObject("DefaultSoundEffects").AddComponent<DefaultSoundEffects>();
-		defaults.defaultGearUpSound = Clip("GearUp");
-		defaults.defaultGearDownSound = Clip("GearDown");
-		defaults.defaultCrashLowSpeedSound = Clip("CrashLowSpeed");
-		defaults.defaultCrashHighSpeedSound = Clip("CrashHighSpeed");
-		defaults.defaultSkiddingSound = Clip("Skidding");
-		defaults.defaultBoostSound = Clip("Boost");
-		defaults.windSound = Clip("Wind");
-		defaults.coinCollectedSound = Clip("CoinCollected");
-		defaults.pickUpSound = Clip("PickUp");
-		defaults.gluePowerUpSound = Clip("GluePowerUp");
-		defaults.oilPowerUpSound = Clip("OilPowerUp");
-		defaults.minePowerUpSound = Clip("MinePowerUp");
-		defaults.trapPowerUpSound = Clip("TrapPowerUp");
-		defaults.missilePowerUpSound = Clip("MissilePowerUp");
-		defaults.boostFullSound = Clip("BoostFull");
+		defaults.defaultGearUpSound = new AudioClip("GearUp");
+		defaults.defaultGearDownSound = new AudioClip("GearDown");
+		defaults.defaultCrashLowSpeedSound = new AudioClip("CrashLowSpeed");
+		defaults.defaultCrashHighSpeedSound = new AudioClip("CrashHighSpeed");
+		defaults.defaultSkiddingSound = new AudioClip("Skidding");
+		defaults.defaultBoostSound = new AudioClip("Boost");
+		defaults.windSound = new AudioClip("Wind");
+		defaults.coinCollectedSound = new AudioClip("CoinCollected");
+		defaults.pickUpSound = new AudioClip("PickUp");
+		defaults.gluePowerUpSound = new AudioClip("GluePowerUp");
+		defaults.oilPowerUpSound = new AudioClip("OilPowerUp");
+		defaults.minePowerUpSound = new AudioClip("MinePowerUp");
+		defaults.trapPowerUpSound = new AudioClip("TrapPowerUp");
+		defaults.missilePowerUpSound = new AudioClip("MissilePowerUp");
+		defaults.boostFullSound = new AudioClip("BoostFull");
 	}
 
 	/// <summary>
@@ -59,8 +59,8 @@ public static class RaceExtras
 		replay.AddComponent<ReplayCameraManager>();
 
 		GameObject hud = new GameObject("HUD");
-		raceManager.hudMessageLabel = Child<UILabel>(hud, "MessageLabel");
-		raceManager.tutorialProgressBar = Child<UISlider>(hud, "TutorialProgressBar");
+		raceManager.hudMessageLabel = PowerUpPrefabs.Child<UILabel>(hud, "MessageLabel");
+		raceManager.tutorialProgressBar = PowerUpPrefabs.Child<UISlider>(hud, "TutorialProgressBar");
 		if (Application.loadedLevelName != TutorialLevelName)
 		{
 			return;
@@ -80,25 +80,13 @@ public static class RaceExtras
 	{
 		CarSoundController sound = root.AddComponent<CarSoundController>();
 		CarSoundController.EngineSound low = new CarSoundController.EngineSound();
-		low.sound = Clip("EngineLow");
+		low.sound = new AudioClip("EngineLow");
 		low.maxRevsProp = 0.6f;
 		CarSoundController.EngineSound high = new CarSoundController.EngineSound();
-		high.sound = Clip("EngineHigh");
+		high.sound = new AudioClip("EngineHigh");
 		high.minRevsProp = 0.4f;
 		high.minPitch = 0.8f;
 		high.maxPitch = 1.6f;
 		sound.engineSounds = new CarSoundController.EngineSound[] { low, high };
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child.AddComponent<T>();
-	}
-
-	static AudioClip Clip(string name)
-	{
-		return new AudioClip(name);
 	}
 }
