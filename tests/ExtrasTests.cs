@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -343,18 +344,21 @@ public class ExtrasTests : GameTest
 	[Fact]
 	public void EachAchievementUnlocksOnItsRuleAndNotOtherwise()
 	{
+		// First while drifting, then while boosting and drifting, then without drifting.
+		foreach (bool boost in new[] { false, true })
+		{
+			Car car = StartRace().GetLocalPlayer().CarComponent;
+			Input.SetKey(KeyCode.UpArrow, true);
+			EngineLoop.Run(2, Dt);
+			car.BoostBar = 1;
+			Hold(true, KeyCode.LeftControl, KeyCode.RightArrow);
+			Input.SetKey(KeyCode.LeftShift, boost);
+			WinTheRace(car.logicPlayer);
+			Assert.True(Unlocked(AchievementType.Winner) && boost == Unlocked(AchievementType.WinLikeABoss));
+			Assert.False(Unlocked(AchievementType.SteadyDriver) || Unlocked(AchievementType.Tutorial) || Unlocked(AchievementType.LongDrift));
+		}
 		WinTheRace(StartRace().GetLocalPlayer());
-		Assert.True(Unlocked(AchievementType.Winner) && Unlocked(AchievementType.SteadyDriver));
-		Assert.False(Unlocked(AchievementType.WinLikeABoss) || Unlocked(AchievementType.Tutorial) || Unlocked(AchievementType.LongDrift));
-
-		// Over the line first while boosting and drifting.
-		Car car = StartRace().GetLocalPlayer().CarComponent;
-		Input.SetKey(KeyCode.UpArrow, true);
-		EngineLoop.Run(2, Dt);
-		car.BoostBar = 1;
-		Hold(true, KeyCode.LeftShift, KeyCode.LeftControl, KeyCode.RightArrow);
-		WinTheRace(car.logicPlayer);
-		Assert.True(Unlocked(AchievementType.WinLikeABoss));
+		Assert.True(Unlocked(AchievementType.SteadyDriver));
 
 		GameSetupInfo setup = GameSetupInfo.Instance;
 		UserStats stats = setup.User.Stats;
@@ -372,13 +376,44 @@ public class ExtrasTests : GameTest
 		achievements.BackToMenuAfterRace(setup);
 		Assert.True(Unlocked(AchievementType.MarathonDrifter) && Unlocked(AchievementType.Millionaire));
 
-		// One car of three owned, fully upgraded, is not the whole collection.
-		int[] levels = setup.User.Garage.GetOwnedCarInfo(0).upgradeLevels;
-		for (int i = 0; i < levels.Length; i++)
-		{
-			levels[i] = 1;
-		}
+		// One car owned, fully upgraded, is not the whole collection; a garage loaded with
+		// every car is, once each car has all its upgrades.
+		GarageInfo garage = setup.User.Garage;
+		Array.Fill(garage.GetOwnedCarInfo(0).upgradeLevels, 1);
 		achievements.UpgradePurchased(setup);
 		Assert.False(Unlocked(AchievementType.ObsesiveCollector));
+		byte[] saved;
+		new BinarySerializer().SaveToMemory(new EveryCar(), out saved);
+		BinaryDeserializer.LoadFromStream(garage, new System.IO.MemoryStream(saved));
+		achievements.UpgradePurchased(setup);
+		Assert.False(Unlocked(AchievementType.ObsesiveCollector));
+		Array.Fill(garage.GetOwnedCarInfo(garage.NumVehiclesOwned - 1).upgradeLevels, 1);
+		achievements.UpgradePurchased(setup);
+		Assert.True(Unlocked(AchievementType.ObsesiveCollector));
+	}
+
+	/// <summary>
+	/// A saved garage with every car of the table, all but the last fully upgraded.
+	/// </summary>
+	class EveryCar : ISerializable
+	{
+		public void Serialize(IBasicSerializer serializer, string attribName)
+		{
+			IList<string> names = GameDatabase.Instance.Vehicles.VehicleNames;
+			serializer.StartObject(attribName);
+			serializer.Serialize("numCars", names.Count);
+			for (int i = 0; i < names.Count; i++)
+			{
+				GarageInfo.CarInfo car = new GarageInfo.CarInfo(names[i]);
+				Array.Fill(car.upgradeLevels, i + 1 < names.Count ? 1 : 0);
+				serializer.Serialize("cars[" + i + "]", car);
+			}
+			serializer.EndObject(attribName);
+		}
+
+		public bool Deserialize(IBasicDeserializer deserializer)
+		{
+			return false;
+		}
 	}
 }

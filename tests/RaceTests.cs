@@ -144,6 +144,9 @@ public class RaceTests : GameTest
 		}
 		Assert.Equal(MenuLevel.Name, Application.loadedLevelName);
 		Assert.True(car.engine.torqueMultiplier == 400 && car.dragMultiplier.z == 0.5f);
+		// The menu has no results to show for a stats run.
+		EngineLoop.Step(Dt);
+		Assert.Equal(ScreenType.InitialScreen, ((MenuManager)Object.FindObjectOfType(typeof(MenuManager))).CurrentScreenType);
 
 		string folder = Path.GetDirectoryName(StatsGatheringResults.GetFilePath("Stats"));
 		string[] lines = File.ReadAllLines(Directory.GetFiles(folder, "Stats_Jeep_*.csv")[0]);
