@@ -132,10 +132,13 @@ public class RaceTests : GameTest
 	[Fact]
 	public void StatsGatheringTimesTheCarForEveryCombinationOfTheVariablesAndSavesOneRowEach()
 	{
-		// stats.txt: the Jeep with EngineTorque 300, 400 and DragZ 0.3, 0.5.
-		GameSetupInfo.Instance.GenerateStatsGatheringSetupInfo();
+		// stats.txt: the Jeep with EngineTorque 300, 400 and DragZ 0.3, 0.5. Started from the menu,
+		// which has loaded the profile.
 		RaceLevel.Register();
 		MenuLevel.Register();
+		Application.LoadLevel(MenuLevel.Name);
+		EngineLoop.Step(Dt);
+		GameSetupInfo.Instance.GenerateStatsGatheringSetupInfo();
 		Application.LoadLevel(GameSetupInfo.Instance.LevelName);
 		Car car = ((RaceManager)Object.FindObjectOfType(typeof(RaceManager))).GetLogicPlayer(0).CarComponent;
 		for (int i = 0; i < 20000 && Application.loadedLevelName != MenuLevel.Name; i++)
@@ -144,7 +147,7 @@ public class RaceTests : GameTest
 		}
 		Assert.Equal(MenuLevel.Name, Application.loadedLevelName);
 		Assert.True(car.engine.torqueMultiplier == 400 && car.dragMultiplier.z == 0.5f);
-		// The menu has no results to show for a stats run.
+		// The menu shows no race results for a stats run.
 		EngineLoop.Step(Dt);
 		Assert.Equal(ScreenType.InitialScreen, ((MenuManager)Object.FindObjectOfType(typeof(MenuManager))).CurrentScreenType);
 
