@@ -160,14 +160,14 @@ public class ExtrasTests : GameTest
 		reverb.fadeInTime = reverb.fadeOutTime = 0.5f;
 		Collider trigger = zone.AddComponent<BoxCollider>();
 		player.gameObject.SendMessage("OnTriggerEnter", trigger);
-		EngineLoop.Run(0.26f, Dt);
-		Assert.True(filters.All(f => f.enabled && f.density > 45 && f.density < 55));
-		EngineLoop.Run(0.3f, Dt);
+		EngineLoop.Run(0.1f, Dt);
+		Assert.True(filters.All(f => f.enabled && f.density > 15 && f.density < 25));
+		EngineLoop.Run(0.45f, Dt);
 		Assert.True(filters.All(f => f.enabled && f.density == 100));
 		player.gameObject.SendMessage("OnTriggerExit", trigger);
-		EngineLoop.Run(0.26f, Dt);
-		Assert.True(filters.All(f => f.enabled && f.density > 45 && f.density < 55));
-		EngineLoop.Run(0.3f, Dt);
+		EngineLoop.Run(0.1f, Dt);
+		Assert.True(filters.All(f => f.enabled && f.density > 75 && f.density < 85));
+		EngineLoop.Run(0.45f, Dt);
 		Assert.True(filters.All(f => !f.enabled));
 
 		Car car = player.CarComponent;
@@ -357,38 +357,39 @@ public class ExtrasTests : GameTest
 			Assert.True(Unlocked(AchievementType.Winner) && boost == Unlocked(AchievementType.WinLikeABoss));
 			Assert.False(Unlocked(AchievementType.SteadyDriver) || Unlocked(AchievementType.Tutorial) || Unlocked(AchievementType.LongDrift));
 		}
+		Hold(false, KeyCode.UpArrow, KeyCode.LeftControl, KeyCode.RightArrow, KeyCode.LeftShift);
 		WinTheRace(StartRace().GetLocalPlayer());
 		Assert.True(Unlocked(AchievementType.SteadyDriver));
 
 		GameSetupInfo setup = GameSetupInfo.Instance;
 		UserStats stats = setup.User.Stats;
-		AchievementsManager achievements = AchievementsManager.Instance;
 		stats.longestDrift = 499;
 		stats.distanceDrifted = 42194;
 		stats.totalMoneySpent = 499999 - setup.User.CareerProgress.MainCurrency;
-		achievements.BackToMenuAfterRace(setup);
+		// Checked on each way back to the menu, a race left through the menu too.
+		Load("test_track").GoBackToMenu(RaceFinishReason.QuitThroughMenu);
 		Assert.False(Unlocked(AchievementType.LongDrift) || Unlocked(AchievementType.MarathonDrifter) || Unlocked(AchievementType.Millionaire));
 		stats.longestDrift = 500;
-		achievements.BackToMenuAfterRace(setup);
+		Load("test_track").GoBackToMenu(RaceFinishReason.QuitThroughMenu);
 		Assert.True(Unlocked(AchievementType.LongDrift) && !Unlocked(AchievementType.MarathonDrifter));
 		stats.distanceDrifted = 42195;
 		stats.totalMoneySpent++;
-		achievements.BackToMenuAfterRace(setup);
+		Load("test_track").GoBackToMenu(RaceFinishReason.QuitThroughMenu);
 		Assert.True(Unlocked(AchievementType.MarathonDrifter) && Unlocked(AchievementType.Millionaire));
 
 		// One car owned, fully upgraded, is not the whole collection; a garage loaded with
 		// every car is, once each car has all its upgrades.
 		GarageInfo garage = setup.User.Garage;
 		Array.Fill(garage.GetOwnedCarInfo(0).upgradeLevels, 1);
-		achievements.UpgradePurchased(setup);
+		AchievementsManager.Instance.UpgradePurchased(setup);
 		Assert.False(Unlocked(AchievementType.ObsesiveCollector));
 		byte[] saved;
 		new BinarySerializer().SaveToMemory(new EveryCar(), out saved);
 		BinaryDeserializer.LoadFromStream(garage, new System.IO.MemoryStream(saved));
-		achievements.UpgradePurchased(setup);
+		AchievementsManager.Instance.UpgradePurchased(setup);
 		Assert.False(Unlocked(AchievementType.ObsesiveCollector));
 		Array.Fill(garage.GetOwnedCarInfo(garage.NumVehiclesOwned - 1).upgradeLevels, 1);
-		achievements.UpgradePurchased(setup);
+		AchievementsManager.Instance.UpgradePurchased(setup);
 		Assert.True(Unlocked(AchievementType.ObsesiveCollector));
 	}
 
