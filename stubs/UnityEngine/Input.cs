@@ -6,7 +6,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), previousKeys = new HashSet<KeyCode>();
-		static readonly HashSet<string> buttons = new HashSet<string>();
+		static readonly HashSet<string> buttons = new HashSet<string>(), previousButtons = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		// Stand-in only: what the player holds from now on.
@@ -28,6 +28,7 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !previousKeys.Contains(key); }
 		public static bool GetButton(string buttonName) { return buttons.Contains(buttonName); }
+		public static bool GetButtonDown(string buttonName) { return buttons.Contains(buttonName) && !previousButtons.Contains(buttonName); }
 
 		public static float GetAxis(string axisName)
 		{
@@ -35,11 +36,13 @@ namespace UnityEngine
 			return axes.TryGetValue(axisName, out value) ? value : 0;
 		}
 
-		// The end of a frame: what is held now is the previous state of the next frame's GetKeyDown.
+		// The end of a frame: what is held now is the previous state of the next frame's GetKeyDown and GetButtonDown.
 		internal static void EndFrame()
 		{
 			previousKeys.Clear();
 			previousKeys.UnionWith(keys);
+			previousButtons.Clear();
+			previousButtons.UnionWith(buttons);
 		}
 
 		internal static void Clear()
@@ -47,6 +50,7 @@ namespace UnityEngine
 			keys.Clear();
 			previousKeys.Clear();
 			buttons.Clear();
+			previousButtons.Clear();
 			axes.Clear();
 		}
 	}
