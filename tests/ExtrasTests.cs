@@ -316,7 +316,8 @@ public class ExtrasTests : GameTest
 		RunUntil(() => tutorial.State == InGameTutorialState.GoodBye, 2);
 		Input.SetKey(KeyCode.Space, false);
 
-		Input.SetKey(KeyCode.Return, true);
+		// The pad's A button confirms too.
+		Input.SetButton(NGUIBaseScreen.AButtonName, true);
 		EngineLoop.Step(Dt);
 		Assert.Equal(RaceManager.MenuLevelName, Application.loadedLevelName);
 		Assert.True(UserInfo.Load(0).CareerProgress.InGameTutorialPlayed);
