@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -159,14 +160,14 @@ public class ExtrasTests : GameTest
 		reverb.fadeInTime = reverb.fadeOutTime = 0.5f;
 		Collider trigger = zone.AddComponent<BoxCollider>();
 		player.gameObject.SendMessage("OnTriggerEnter", trigger);
-		EngineLoop.Run(0.26f, Dt);
-		Assert.True(filters.All(f => f.enabled && f.density > 45 && f.density < 55));
-		EngineLoop.Run(0.3f, Dt);
+		EngineLoop.Run(0.1f, Dt);
+		Assert.True(filters.All(f => f.enabled && f.density > 15 && f.density < 25));
+		EngineLoop.Run(0.45f, Dt);
 		Assert.True(filters.All(f => f.enabled && f.density == 100));
 		player.gameObject.SendMessage("OnTriggerExit", trigger);
-		EngineLoop.Run(0.26f, Dt);
-		Assert.True(filters.All(f => f.enabled && f.density > 45 && f.density < 55));
-		EngineLoop.Run(0.3f, Dt);
+		EngineLoop.Run(0.1f, Dt);
+		Assert.True(filters.All(f => f.enabled && f.density > 75 && f.density < 85));
+		EngineLoop.Run(0.45f, Dt);
 		Assert.True(filters.All(f => !f.enabled));
 
 		Car car = player.CarComponent;
@@ -315,7 +316,8 @@ public class ExtrasTests : GameTest
 		RunUntil(() => tutorial.State == InGameTutorialState.GoodBye, 2);
 		Input.SetKey(KeyCode.Space, false);
 
-		Input.SetKey(KeyCode.Return, true);
+		// The pad's A button confirms too.
+		Input.SetButton(NGUIBaseScreen.AButtonName, true);
 		EngineLoop.Step(Dt);
 		Assert.Equal(RaceManager.MenuLevelName, Application.loadedLevelName);
 		Assert.True(UserInfo.Load(0).CareerProgress.InGameTutorialPlayed);
@@ -343,42 +345,77 @@ public class ExtrasTests : GameTest
 	[Fact]
 	public void EachAchievementUnlocksOnItsRuleAndNotOtherwise()
 	{
+		// First while drifting, then while boosting and drifting, then without drifting.
+		foreach (bool boost in new[] { false, true })
+		{
+			Car car = StartRace().GetLocalPlayer().CarComponent;
+			Input.SetKey(KeyCode.UpArrow, true);
+			EngineLoop.Run(2, Dt);
+			car.BoostBar = 1;
+			Hold(true, KeyCode.LeftControl, KeyCode.RightArrow);
+			Input.SetKey(KeyCode.LeftShift, boost);
+			WinTheRace(car.logicPlayer);
+			Assert.True(Unlocked(AchievementType.Winner) && boost == Unlocked(AchievementType.WinLikeABoss));
+			Assert.False(Unlocked(AchievementType.SteadyDriver) || Unlocked(AchievementType.Tutorial) || Unlocked(AchievementType.LongDrift));
+		}
+		Hold(false, KeyCode.UpArrow, KeyCode.LeftControl, KeyCode.RightArrow, KeyCode.LeftShift);
 		WinTheRace(StartRace().GetLocalPlayer());
-		Assert.True(Unlocked(AchievementType.Winner) && Unlocked(AchievementType.SteadyDriver));
-		Assert.False(Unlocked(AchievementType.WinLikeABoss) || Unlocked(AchievementType.Tutorial) || Unlocked(AchievementType.LongDrift));
-
-		// Over the line first while boosting and drifting.
-		Car car = StartRace().GetLocalPlayer().CarComponent;
-		Input.SetKey(KeyCode.UpArrow, true);
-		EngineLoop.Run(2, Dt);
-		car.BoostBar = 1;
-		Hold(true, KeyCode.LeftShift, KeyCode.LeftControl, KeyCode.RightArrow);
-		WinTheRace(car.logicPlayer);
-		Assert.True(Unlocked(AchievementType.WinLikeABoss));
+		Assert.True(Unlocked(AchievementType.SteadyDriver));
 
 		GameSetupInfo setup = GameSetupInfo.Instance;
 		UserStats stats = setup.User.Stats;
-		AchievementsManager achievements = AchievementsManager.Instance;
 		stats.longestDrift = 499;
 		stats.distanceDrifted = 42194;
 		stats.totalMoneySpent = 499999 - setup.User.CareerProgress.MainCurrency;
-		achievements.BackToMenuAfterRace(setup);
+		// Checked on each way back to the menu, a race left through the menu too.
+		Load("test_track").GoBackToMenu(RaceFinishReason.QuitThroughMenu);
 		Assert.False(Unlocked(AchievementType.LongDrift) || Unlocked(AchievementType.MarathonDrifter) || Unlocked(AchievementType.Millionaire));
 		stats.longestDrift = 500;
-		achievements.BackToMenuAfterRace(setup);
+		Load("test_track").GoBackToMenu(RaceFinishReason.QuitThroughMenu);
 		Assert.True(Unlocked(AchievementType.LongDrift) && !Unlocked(AchievementType.MarathonDrifter));
 		stats.distanceDrifted = 42195;
 		stats.totalMoneySpent++;
-		achievements.BackToMenuAfterRace(setup);
+		Load("test_track").GoBackToMenu(RaceFinishReason.QuitThroughMenu);
 		Assert.True(Unlocked(AchievementType.MarathonDrifter) && Unlocked(AchievementType.Millionaire));
 
-		// One car of three owned, fully upgraded, is not the whole collection.
-		int[] levels = setup.User.Garage.GetOwnedCarInfo(0).upgradeLevels;
-		for (int i = 0; i < levels.Length; i++)
-		{
-			levels[i] = 1;
-		}
-		achievements.UpgradePurchased(setup);
+		// One car owned, fully upgraded, is not the whole collection; a garage loaded with
+		// every car is, once each car has all its upgrades.
+		GarageInfo garage = setup.User.Garage;
+		Array.Fill(garage.GetOwnedCarInfo(0).upgradeLevels, 1);
+		AchievementsManager.Instance.UpgradePurchased(setup);
 		Assert.False(Unlocked(AchievementType.ObsesiveCollector));
+		byte[] saved;
+		new BinarySerializer().SaveToMemory(new EveryCar(), out saved);
+		BinaryDeserializer.LoadFromStream(garage, new System.IO.MemoryStream(saved));
+		AchievementsManager.Instance.UpgradePurchased(setup);
+		Assert.False(Unlocked(AchievementType.ObsesiveCollector));
+		Array.Fill(garage.GetOwnedCarInfo(garage.NumVehiclesOwned - 1).upgradeLevels, 1);
+		AchievementsManager.Instance.UpgradePurchased(setup);
+		Assert.True(Unlocked(AchievementType.ObsesiveCollector));
+	}
+
+	/// <summary>
+	/// A saved garage with every car of the table, all but the last fully upgraded.
+	/// </summary>
+	class EveryCar : ISerializable
+	{
+		public void Serialize(IBasicSerializer serializer, string attribName)
+		{
+			IList<string> names = GameDatabase.Instance.Vehicles.VehicleNames;
+			serializer.StartObject(attribName);
+			serializer.Serialize("numCars", names.Count);
+			for (int i = 0; i < names.Count; i++)
+			{
+				GarageInfo.CarInfo car = new GarageInfo.CarInfo(names[i]);
+				Array.Fill(car.upgradeLevels, i + 1 < names.Count ? 1 : 0);
+				serializer.Serialize("cars[" + i + "]", car);
+			}
+			serializer.EndObject(attribName);
+		}
+
+		public bool Deserialize(IBasicDeserializer deserializer)
+		{
+			return false;
+		}
 	}
 }
