@@ -23,13 +23,14 @@ public class BaseInputController
         public float steer;         // -1 (left) .. 1 (right)
         public bool boost;
         public bool drift;
-        public bool powerUp;
+        public bool powerUp;        // Pressed this frame: PowerUpManager keeps trying until it triggers.
     }
 
     /// <summary>
     /// This frame's controls for an input type: the keyboard's arrows, LeftShift (boost), LeftControl
-    /// (drift) and Space (power-up); ControllerN's axes HorizontalN and VerticalN and buttons BoostN,
-    /// DriftN and PowerUpN; full throttle for StatsGathering; none for AI and Online players.
+    /// (drift) and a press of Space (power-up); ControllerN's axes HorizontalN and VerticalN, buttons
+    /// BoostN and DriftN and a press of PowerUpN; full throttle for StatsGathering; none for AI and
+    /// Online players.
     /// </summary>
     public static Controls GetControls(InputType inputType)
     {
@@ -41,7 +42,7 @@ public class BaseInputController
             controls.steer = (Input.GetKey(KeyCode.RightArrow) ? 1.0f : 0.0f) - (Input.GetKey(KeyCode.LeftArrow) ? 1.0f : 0.0f);
             controls.boost = Input.GetKey(KeyCode.LeftShift);
             controls.drift = Input.GetKey(KeyCode.LeftControl);
-            controls.powerUp = Input.GetKey(KeyCode.Space);
+            controls.powerUp = Input.GetKeyDown(KeyCode.Space);
         }
         else if (IsLocalPlayer(inputType))
         {
@@ -52,7 +53,7 @@ public class BaseInputController
             controls.steer = Input.GetAxis("Horizontal" + n);
             controls.boost = Input.GetButton("Boost" + n);
             controls.drift = Input.GetButton("Drift" + n);
-            controls.powerUp = Input.GetButton("PowerUp" + n);
+            controls.powerUp = Input.GetButtonDown("PowerUp" + n);
         }
         else if (inputType == InputType.StatsGathering)
         {

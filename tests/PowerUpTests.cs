@@ -34,10 +34,13 @@ public class PowerUpTests : GameTest
 		return (T)Object.FindObjectOfType(typeof(T));
 	}
 
+	/// <summary>
+	/// A press of the power-up control, held for a few frames as a hand does.
+	/// </summary>
 	static void Use()
 	{
 		Input.SetKey(KeyCode.Space, true);
-		EngineLoop.Step(Dt);
+		EngineLoop.Run(0.1f, Dt);
 		Input.SetKey(KeyCode.Space, false);
 		EngineLoop.Step(Dt);
 	}
