@@ -136,7 +136,8 @@ public class RaceManager : MonoBehaviour
 
 	/// <summary>
 	/// Notes when each result speed is reached (-1 for one not reached in StatsMaxRunTime), then stores
-	/// the times and runs the next combination; after the last one the results are saved and the race goes back to the menu, its race results empty.
+	/// the times and runs the next combination; after the last one the results are saved and the race
+	/// goes back to the menu, its race results empty.
 	/// </summary>
 	void UpdateStatsGathering()
 	{
