@@ -256,6 +256,24 @@ public class ExtrasTests : GameTest
 		Assert.True(!second.activeSelf && game.activeSelf);
 	}
 
+	[Fact]
+	public void AStatsRunNotesMinusOneForASpeedNotReachedInTheTimeLimit()
+	{
+		GameSetupInfo setup = GameSetupInfo.Instance;
+		setup.GenerateStatsGatheringSetupInfo();
+		StatsGatheringInfo.Variable drag = setup.StatsGatheringSetupInfo.variables[1];
+		drag.values = new[] { 3.0f };
+		setup.StatsGatheringSetupInfo.variables = new[] { drag };
+		Load(setup.LevelName);
+		RunUntil(() => Application.loadedLevelName == RaceManager.MenuLevelName, RaceManager.StatsMaxRunTime + 1);
+		string folder = System.IO.Path.GetDirectoryName(StatsGatheringResults.GetFilePath("Stats"));
+		string file = System.IO.Directory.GetFiles(folder, "Stats_Jeep_*.csv").OrderBy(System.IO.File.GetLastWriteTimeUtc).Last();
+		// Reaches 100 km/h, not 150 in a minute.
+		string[] row = System.IO.File.ReadAllLines(file)[1].Split(',');
+		Assert.True(row[0] == "3.000" && float.Parse(row[1], System.Globalization.CultureInfo.InvariantCulture) > 0);
+		Assert.Equal(new[] { "-1.000", "-1.000", "" }, row.Skip(2));
+	}
+
 	static void Confirm(InGameTutorialManager tutorial, InGameTutorialState next)
 	{
 		Input.SetKey(KeyCode.Return, true);
