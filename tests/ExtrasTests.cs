@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -266,11 +268,11 @@ public class ExtrasTests : GameTest
 		setup.StatsGatheringSetupInfo.variables = new[] { drag };
 		Load(setup.LevelName);
 		RunUntil(() => Application.loadedLevelName == RaceManager.MenuLevelName, RaceManager.StatsMaxRunTime + 1);
-		string folder = System.IO.Path.GetDirectoryName(StatsGatheringResults.GetFilePath("Stats"));
-		string file = System.IO.Directory.GetFiles(folder, "Stats_Jeep_*.csv").OrderBy(System.IO.File.GetLastWriteTimeUtc).Last();
+		string folder = Path.GetDirectoryName(StatsGatheringResults.GetFilePath("Stats"));
+		string file = Directory.GetFiles(folder, "Stats_Jeep_*.csv").OrderBy(File.GetLastWriteTimeUtc).Last();
 		// Reaches 100 km/h, not 150 in a minute.
-		string[] row = System.IO.File.ReadAllLines(file)[1].Split(',');
-		Assert.True(row[0] == "3.000" && float.Parse(row[1], System.Globalization.CultureInfo.InvariantCulture) > 0);
+		string[] row = File.ReadAllLines(file)[1].Split(',');
+		Assert.True(row[0] == "3.000" && float.Parse(row[1], CultureInfo.InvariantCulture) > 0);
 		Assert.Equal(new[] { "-1.000", "-1.000", "" }, row.Skip(2));
 	}
 
@@ -404,7 +406,7 @@ public class ExtrasTests : GameTest
 		Assert.False(Unlocked(AchievementType.ObsesiveCollector));
 		byte[] saved;
 		new BinarySerializer().SaveToMemory(new EveryCar(), out saved);
-		BinaryDeserializer.LoadFromStream(garage, new System.IO.MemoryStream(saved));
+		BinaryDeserializer.LoadFromStream(garage, new MemoryStream(saved));
 		AchievementsManager.Instance.UpgradePurchased(setup);
 		Assert.False(Unlocked(AchievementType.ObsesiveCollector));
 		Array.Fill(garage.GetOwnedCarInfo(garage.NumVehiclesOwned - 1).upgradeLevels, 1);
