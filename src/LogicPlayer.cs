@@ -110,10 +110,6 @@ public class LogicPlayer : MonoBehaviour
 
 	void UpdateTrackProgress()
 	{
-		if (track == null)
-		{
-			return;
-		}
 		TrackLink link = track.GetLink(transform.position);
 		Vector2 uv = link.GetUV(transform.position);
 		float along = link.StartDistance + uv.y * link.Length;

@@ -210,7 +210,7 @@ public class RaceManager : MonoBehaviour
 	/// </summary>
 	public void FocusPowerUp(BasePowerUpObject powerUpObject)
 	{
-		if (powerUpObject != null && cameraManager != null)
+		if (powerUpObject != null)
 		{
 			cameraManager.Focus(powerUpObject.transform);
 		}
