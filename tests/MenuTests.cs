@@ -263,5 +263,9 @@ public class MenuTests : GameTest
 		Settle();
 		Press(KeyCode.Escape);
 		Assert.Equal(ScreenType.MainMenu, menu.CurrentScreenType);
+
+		// A finished stats run has no results to show.
+		info.RaceType = RaceType.StatsGathering;
+		Assert.Equal(ScreenType.InitialScreen, LoadMenu(RaceFinishReason.Finished).CurrentScreenType);
 	}
 }

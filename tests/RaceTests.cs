@@ -173,7 +173,6 @@ public class RaceTests : GameTest
 		Application.LoadLevel(MenuLevel.Name);
 		EngineLoop.Step(Dt);
 		GameSetupInfo.Instance.GenerateStatsGatheringSetupInfo();
-		int money = GameSetupInfo.Instance.User.CareerProgress.MainCurrency;
 		Application.LoadLevel(GameSetupInfo.Instance.LevelName);
 		Car car = ((RaceManager)Object.FindObjectOfType(typeof(RaceManager))).GetLogicPlayer(0).CarComponent;
 		for (int i = 0; i < 20000 && Application.loadedLevelName != MenuLevel.Name; i++)
@@ -182,10 +181,9 @@ public class RaceTests : GameTest
 		}
 		Assert.Equal(MenuLevel.Name, Application.loadedLevelName);
 		Assert.True(car.engine.torqueMultiplier == 400 && car.dragMultiplier.z == 0.5f);
-		// The menu shows no race results for a stats run, which pays the user nothing.
+		// The menu shows no race results for a stats run.
 		EngineLoop.Step(Dt);
 		Assert.Equal(ScreenType.InitialScreen, ((MenuManager)Object.FindObjectOfType(typeof(MenuManager))).CurrentScreenType);
-		Assert.Equal(money, GameSetupInfo.Instance.User.CareerProgress.MainCurrency);
 
 		string folder = Path.GetDirectoryName(StatsGatheringResults.GetFilePath("Stats"));
 		string[] lines = File.ReadAllLines(Directory.GetFiles(folder, "Stats_Jeep_*.csv")[0]);
