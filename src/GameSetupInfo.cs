@@ -593,6 +593,7 @@ public class GameSetupInfo
         newPlayerInfo.InputType = InputType.StatsGathering;
         newPlayerInfo.VehicleInfo.VehicleColor = Color.red;
         newPlayerInfo.VehicleInfo.VehicleName = StatsGatheringSetupInfo.car;
+        newPlayerInfo.VehicleInfo.VehiclePrefab = GameDatabase.Instance.Vehicles[StatsGatheringSetupInfo.car].model;
         Players.Add(newPlayerInfo);
     }
 

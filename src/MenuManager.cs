@@ -39,7 +39,7 @@ public class MenuManager : MonoBehaviour
 			info.User = UserInfo.Load(0);
 			profileLoaded = true;
 		}
-		else if ( info.Results.FinishReason == RaceFinishReason.Finished && info.RaceType != RaceType.StatsGathering )
+		else if ( info.Results.FinishReason == RaceFinishReason.Finished )
 		{
 			firstScreen = ScreenType.RaceResults;
 		}

@@ -179,8 +179,7 @@ public class NGUILoadCustomTrackScreen : NGUIBaseScreen
 		int oldSize = buttons.Count;
 		for ( int i = oldSize; i < newSize; i++ )
 		{
-			// Clones are not passed to RegisterFileButtonCallbacks, so clicking them fires no file
-			// callback from this screen.
+			// A clone has no click listeners of its own, so its button gets the file callback below.
 			GameObject newButtonObject = Instantiate(lastButtonObject) as GameObject;
 			newButtonObject.transform.parent = lastButtonObject.transform.parent;
 			newButtonObject.transform.localPosition = lastButtonObject.transform.localPosition + new Vector3(0.0f, -40.0f, 0.0f);
@@ -192,6 +191,7 @@ public class NGUILoadCustomTrackScreen : NGUIBaseScreen
 			DebugUtils.Assert( newButton != null, "WTF?! Duplicating an object with a button should provide another button!" );
 			
 			buttons.Add(newButton);
+			UIEventListener.Get(newButton.gameObject).onClick += this.OnFileButtonClick;
 			
 			lastButtonObject = newButtonObject;
 		}

@@ -148,18 +148,18 @@ public class NGUIOptionsScreen : NGUIBaseScreen
 	
 	private void backButtonClick(GameObject go)
 	{
-		// Save user before exiting
-		if( GameSetupInfo.Instance.User != null )
-		{
-			GameSetupInfo.Instance.User.Save();
-		}
-
 		// save screen resolution changes
 		if( tabs[(int)OptionTabs.GraphicOptions].gameObject.activeSelf ) {
 			NGUIGraphicsSettingsScreen graphicsSettings = tabs[(int)OptionTabs.GraphicOptions] as NGUIGraphicsSettingsScreen;
 			if( graphicsSettings != null ) {
 				graphicsSettings.ApplyChanges();
 			}
+		}
+
+		// Save user before exiting
+		if( GameSetupInfo.Instance.User != null )
+		{
+			GameSetupInfo.Instance.User.Save();
 		}
 
 		menuManager.ChangeScreen(ScreenType.MainMenu);

@@ -142,8 +142,8 @@ public class OnlineManager : MonoBehaviour
 	{
 		lobby.Update( Time.deltaTime );
 		
-		// Only the lobby's owner starts the race.
-		if( lobby.Timer <= 0.0f && lobby.IsOwner )
+		// Every member loads its own race level from the same lobby data when the countdown ends.
+		if( lobby.Timer <= 0.0f )
 		{
 			state = OnlineState.InRace;
 			GameSetupInfo.Instance.FillOnlineRace( lobby );

@@ -136,8 +136,8 @@ public class RaceManager : MonoBehaviour
 
 	/// <summary>
 	/// Notes when each result speed is reached (-1 for one not reached in StatsMaxRunTime), then stores
-	/// the times and runs the next combination; after the last one the results are saved and the race
-	/// goes back to the menu, its race results empty.
+	/// the times and runs the next combination; after the last one the results are saved and the game
+	/// goes back to the menu as the tutorial does, leaving the user's profile as it was.
 	/// </summary>
 	void UpdateStatsGathering()
 	{
@@ -169,8 +169,7 @@ public class RaceManager : MonoBehaviour
 		}
 		raceFinished = true;
 		statsResults.SaveToFile();
-		GameSetupInfo.Instance.Results.Reset(GameSetupInfo.Instance);
-		GoBackToMenu(RaceFinishReason.Finished);
+		GoBackToMenu(RaceFinishReason.QuitThroughMenu);
 	}
 
 	/// <summary>

@@ -134,12 +134,17 @@ public class MenuTests : GameTest
 		Assert.True(graphics.gameObject.activeSelf && graphics.Active && !gameTab.gameObject.activeSelf);
 
 		int quality = QualitySettings.GetQualityLevel();
+		int reflections = GameSetupInfo.Instance.User.Options.CustomQualitySettings.ReflectionsQualityLevel;
 		Click(graphics.qualityButton);
+		Click(graphics.reflectionsQualityButton);
 		GameSetupInfo.Instance.User.Options.SoundVolume = 0.25f;
 		Press(KeyCode.Escape);
 		Assert.Equal(ScreenType.MainMenu, menu.CurrentScreenType);
 		Assert.Equal((quality + 1) % QualitySettings.names.Length, QualitySettings.GetQualityLevel());
-		Assert.Equal(0.25f, UserInfo.Load(0).Options.SoundVolume);
+		// The saved profile holds the graphics tab's settings too.
+		OptionsInfo saved = UserInfo.Load(0).Options;
+		Assert.Equal(0.25f, saved.SoundVolume);
+		Assert.Equal((reflections + 1) % CustomQualitySettings.ReflectionsLevelNames.Length, saved.CustomQualitySettings.ReflectionsQualityLevel);
 	}
 
 	[Fact]
@@ -154,6 +159,7 @@ public class MenuTests : GameTest
 		Resolution[] resolutions = Screen.resolutions;
 		string[] levels = QualitySettings.names;
 		int level = QualitySettings.GetQualityLevel();
+		int reflection = (GameSetupInfo.Instance.User.Options.CustomQualitySettings.ReflectionsQualityLevel + 1) % CustomQualitySettings.ReflectionsLevelNames.Length;
 
 		int current = System.Array.FindIndex(resolutions, r => r.width == Screen.width && r.height == Screen.height);
 		Press(KeyCode.LeftArrow);
@@ -166,12 +172,12 @@ public class MenuTests : GameTest
 		Press(KeyCode.LeftArrow);
 		Assert.Equal(levels[(level + levels.Length - 1) % levels.Length], quality.text);
 		Click(graphics.reflectionsQualityButton);
-		Assert.Equal(CustomQualitySettings.ReflectionsLevelNames[0], reflections.text);
+		Assert.Equal(CustomQualitySettings.ReflectionsLevelNames[reflection], reflections.text);
 
 		Press(KeyCode.Escape);
 		Assert.Equal(previous.width, Screen.width);
 		Assert.Equal((level + levels.Length - 1) % levels.Length, QualitySettings.GetQualityLevel());
-		Assert.Equal(0, GameSetupInfo.Instance.User.Options.CustomQualitySettings.ReflectionsQualityLevel);
+		Assert.Equal(reflection, GameSetupInfo.Instance.User.Options.CustomQualitySettings.ReflectionsQualityLevel);
 	}
 
 	[Fact]
@@ -208,6 +214,14 @@ public class MenuTests : GameTest
 		Press(KeyCode.Return);
 		Assert.Equal(ScreenType.SelectCar, menu.CurrentScreenType);
 		Assert.Equal("CustomTrackScene", GameSetupInfo.Instance.LevelName);
+
+		// A longer list gets clones of the last slot, which take clicks as the others do.
+		File.WriteAllText(Path.Combine(local, "second.track"), "");
+		File.WriteAllText(Path.Combine(local, "third.track"), "");
+		menu.ChangeScreen(ScreenType.LoadCustomTrack);
+		Settle();
+		Click(screen.filesListGrid.GetComponentsInChildren<UIButton>()[3]);
+		Assert.Equal("shared.TRACK", GameSetupInfo.Instance.TrackInfo.filename);
 	}
 
 	[Fact]
@@ -263,9 +277,5 @@ public class MenuTests : GameTest
 		Settle();
 		Press(KeyCode.Escape);
 		Assert.Equal(ScreenType.MainMenu, menu.CurrentScreenType);
-
-		// A finished stats run has no results to show.
-		info.RaceType = RaceType.StatsGathering;
-		Assert.Equal(ScreenType.InitialScreen, LoadMenu(RaceFinishReason.Finished).CurrentScreenType);
 	}
 }

@@ -64,7 +64,7 @@ public class OnlineTests : GameTest
 	}
 
 	[Fact]
-	public void TheSearchJoinsTheFullestLobbyWithRoomAndOnlyItsOwnerStartsTheRace()
+	public void TheSearchJoinsTheFullestLobbyWithRoomAndTheMemberLoadsTheRaceWhenTheCountdownEnds()
 	{
 		// A lobby of a remote owner, with 10 seconds left on its countdown.
 		ulong lobbyId = Steam.CreateLobby(OnlineManager.MaxLobbyMembers);
@@ -81,9 +81,13 @@ public class OnlineTests : GameTest
 		Assert.Equal(new[] { "Remote", SteamSDK.Instance.API.UserName }, screen.playerNames.Take(2).Select(label => label.text));
 		Assert.Equal("8", screen.countdownLabel.text);
 
-		EngineLoop.Run(10);
-		Assert.Equal(OnlineState.InLobby, OnlineManager.Instance.State);
+		RaceLevel.Register();
+		EngineLoop.Run(7);
 		Assert.Equal(ScreenType.LobbyScreen, menu.CurrentScreenType);
+		EngineLoop.Run(2);
+		Assert.Equal(OnlineState.InRace, OnlineManager.Instance.State);
+		Assert.Equal("babyroom1", Application.loadedLevelName);
+		Assert.Equal(InputType.Online, GameSetupInfo.Instance.Players[0].InputType);
 	}
 
 	[Fact]

@@ -173,6 +173,7 @@ public class RaceTests : GameTest
 		Application.LoadLevel(MenuLevel.Name);
 		EngineLoop.Step(Dt);
 		GameSetupInfo.Instance.GenerateStatsGatheringSetupInfo();
+		int money = GameSetupInfo.Instance.User.CareerProgress.MainCurrency;
 		Application.LoadLevel(GameSetupInfo.Instance.LevelName);
 		Car car = ((RaceManager)Object.FindObjectOfType(typeof(RaceManager))).GetLogicPlayer(0).CarComponent;
 		for (int i = 0; i < 20000 && Application.loadedLevelName != MenuLevel.Name; i++)
@@ -180,10 +181,12 @@ public class RaceTests : GameTest
 			EngineLoop.Step(Dt);
 		}
 		Assert.Equal(MenuLevel.Name, Application.loadedLevelName);
-		Assert.True(car.engine.torqueMultiplier == 400 && car.dragMultiplier.z == 0.5f);
-		// The menu shows no race results for a stats run.
+		Assert.True(car.name == "Jeep(Clone)" && car.engine.torqueMultiplier == 400 && car.dragMultiplier.z == 0.5f);
+		// The menu shows no race results for a stats run, which pays the user nothing and posts no lap.
 		EngineLoop.Step(Dt);
 		Assert.Equal(ScreenType.InitialScreen, ((MenuManager)Object.FindObjectOfType(typeof(MenuManager))).CurrentScreenType);
+		Assert.Equal(money, GameSetupInfo.Instance.User.CareerProgress.MainCurrency);
+		Assert.Null(SteamSDK.Instance.API.Leaderboards.GetScores(NGUITrackLeaderboardScreen.LeaderboardName("test_track")));
 
 		string folder = Path.GetDirectoryName(StatsGatheringResults.GetFilePath("Stats"));
 		string[] lines = File.ReadAllLines(Directory.GetFiles(folder, "Stats_Jeep_*.csv")[0]);
