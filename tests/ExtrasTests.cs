@@ -46,7 +46,7 @@ public class ExtrasTests : GameTest
 		}
 	}
 
-	static void RunUntil(Func<bool> done, float limit)
+	internal static void RunUntil(Func<bool> done, float limit)
 	{
 		for (float t = 0; !done(); t += Dt)
 		{
@@ -55,12 +55,18 @@ public class ExtrasTests : GameTest
 		}
 	}
 
-	static void Hit(LogicPlayer player, Collider other, float speed, int layer = 0)
+	/// <summary>
+	/// The car, going at the given speed, meets the wall: it is put out of the way for a frame, then
+	/// around the car, and the engine tells the car of the contact.
+	/// </summary>
+	static void Hit(LogicPlayer player, Collider wall, float speed, int layer = 0)
 	{
-		Collider body = player.GetComponentInChildren<BoxCollider>();
-		body.gameObject.layer = layer;
-		player.gameObject.SendMessage("OnCollisionEnter", new Collision(other, new Vector3(0, 0, speed),
-			new ContactPoint { thisCollider = body, otherCollider = other }));
+		player.GetComponentInChildren<BoxCollider>().gameObject.layer = layer;
+		wall.transform.position = player.transform.position + new Vector3(0, 100, 0);
+		EngineLoop.Step(Dt);
+		player.rigidbody.velocity = speed * player.transform.forward;
+		wall.transform.position = player.transform.position;
+		EngineLoop.Step(Dt);
 	}
 
 	[Fact]
@@ -156,29 +162,25 @@ public class ExtrasTests : GameTest
 	{
 		RaceManager race = StartRace();
 		LogicPlayer player = race.GetLocalPlayer(), rival = race.GetLogicPlayer(1);
-		AudioReverbFilter[] filters = player.GetComponentsInChildren<AudioReverbFilter>();
-		GameObject zone = new GameObject("Zone");
-		ReverbZone reverb = zone.AddComponent<ReverbZone>();
-		reverb.fadeInTime = reverb.fadeOutTime = 0.5f;
-		Collider trigger = zone.AddComponent<BoxCollider>();
-		player.gameObject.SendMessage("OnTriggerEnter", trigger);
-		EngineLoop.Run(0.1f, Dt);
-		Assert.True(filters.All(f => f.enabled && f.density > 15 && f.density < 25));
-		EngineLoop.Run(0.45f, Dt);
-		Assert.True(filters.All(f => f.enabled && f.density == 100));
-		player.gameObject.SendMessage("OnTriggerExit", trigger);
-		EngineLoop.Run(0.1f, Dt);
-		Assert.True(filters.All(f => f.enabled && f.density > 75 && f.density < 85));
-		EngineLoop.Run(0.45f, Dt);
-		Assert.True(filters.All(f => !f.enabled));
-
 		Car car = player.CarComponent;
 		AudioSource gears = Sources(player)[Gearbox];
 		int ups = 0, downs = 0;
 		car.gearbox.GearShiftedUp += gearbox => ups++;
 		car.gearbox.GearShiftedDown += gearbox => downs++;
+
+		// Down the first straight, through the reverb zone over it, which fades in and out in half a second.
+		AudioReverbFilter[] filters = player.GetComponentsInChildren<AudioReverbFilter>();
 		Input.SetKey(KeyCode.UpArrow, true);
-		RunUntil(() => car.gearbox.currentGear == 4, 30);
+		RunUntil(() => filters.All(f => f.enabled), 20);
+		Assert.True(filters.All(f => f.density > 0 && f.density < 10));
+		EngineLoop.Run(0.5f, Dt);
+		Assert.True(filters.All(f => f.enabled && f.density == 100));
+		RunUntil(() => filters.All(f => f.density < 100), 10);
+		Assert.True(filters.All(f => f.enabled && f.density > 90));
+		EngineLoop.Run(0.5f, Dt);
+		Assert.True(filters.All(f => !f.enabled));
+
+		RunUntil(() => car.gearbox.currentGear >= 4, 30);
 		Hold(false, KeyCode.UpArrow);
 		Hold(true, KeyCode.DownArrow);
 		RunUntil(() => car.gearbox.currentGear == 1, 30);
@@ -186,13 +188,20 @@ public class ExtrasTests : GameTest
 		Assert.Equal(ups, gears.oneShots.Count(shot => shot.Key == defaults.defaultGearUpSound));
 		Assert.Equal(downs - 1, gears.oneShots.Count(shot => shot.Key == defaults.defaultGearDownSound));
 
-		PickUpItem pickUp = UnityEngine.Object.FindObjectsOfType(typeof(PickUpItem)).Cast<PickUpItem>().First(p => p.PowerUp == PowerUpType.Mine);
-		foreach (LogicPlayer racer in new[] { player, rival })
-		{
-			pickUp.Respawn();
-			pickUp.gameObject.SendMessage("OnTriggerEnter", racer.GetComponentInChildren<BoxCollider>());
-			racer.CarComponent.BoostBar = 1;
-		}
+		// The player took a boost fill on the straight and fills the bar with it, then drops a mine; the
+		// rival, put on a pick-up of its lane, takes one and gets a full bar in silence.
+		Assert.Equal(PowerUpType.BoostFill, player.CurrentPowerUpType);
+		PickUpItem pickUp = UnityEngine.Object.FindObjectsOfType(typeof(PickUpItem)).Cast<PickUpItem>()
+			.First(p => Mathf.Abs(p.transform.position.x - rival.transform.position.x) < 1);
+		rival.transform.position = new Vector3(pickUp.transform.position.x, 0, pickUp.transform.position.z);
+		EngineLoop.Step(Dt);
+		Assert.Equal(PowerUpType.BoostFill, rival.CurrentPowerUpType);
+		rival.CarComponent.BoostBar = 1;
+		Input.SetKey(KeyCode.Space, true);
+		EngineLoop.Step(Dt);
+		Input.SetKey(KeyCode.Space, false);
+		EngineLoop.Step(Dt);
+		player.PowerUpMgr.ForceAcquirePowerUp(PowerUpType.Mine);
 		Input.SetKey(KeyCode.Space, true);
 		EngineLoop.Run(0.1f, Dt);
 		Assert.Equal(new[] { defaults.pickUpSound, defaults.boostFullSound, defaults.minePowerUpSound },
@@ -325,9 +334,8 @@ public class ExtrasTests : GameTest
 		RunUntil(() => tutorial.State == InGameTutorialState.PowerUpsAcquire, 4);
 		Input.SetKey(KeyCode.LeftShift, false);
 
+		// Put back on the first straight, the car drives into the row of pick-ups ahead.
 		Confirm(tutorial, InGameTutorialState.PowerUpsAcquire);
-		PickUpItem pickUp = (PickUpItem)UnityEngine.Object.FindObjectOfType(typeof(PickUpItem));
-		pickUp.gameObject.SendMessage("OnTriggerEnter", car.GetComponentInChildren<BoxCollider>());
 		RunUntil(() => tutorial.State == InGameTutorialState.PowerUpsInfo1, 2);
 		Confirm(tutorial, InGameTutorialState.PowerUpsInfo2);
 		Confirm(tutorial, InGameTutorialState.PowerUpsUse);

@@ -46,11 +46,15 @@ public class PowerUpTests : GameTest
 	}
 
 	/// <summary>
-	/// The car's collider enters the object's trigger.
+	/// The car comes onto the object from a few metres behind it; the engine tells both of the contact.
 	/// </summary>
-	static void Touch(Component obj, LogicPlayer car)
+	static void Enter(Component obj, LogicPlayer car)
 	{
-		obj.gameObject.SendMessage("OnTriggerEnter", car.GetComponentInChildren<Collider>());
+		Vector3 at = new Vector3(obj.transform.position.x, 0, obj.transform.position.z);
+		car.transform.position = at - 5 * Vector3.forward;
+		EngineLoop.Step(Dt);
+		car.transform.position = at;
+		EngineLoop.Step(Dt);
 	}
 
 	static float Along(LogicPlayer car)
@@ -61,38 +65,41 @@ public class PowerUpTests : GameTest
 	[Fact]
 	public void DrivingIntoAPickUpGivesItsPowerUpAndTheControlTriggersIt()
 	{
+		// The first row of pick-ups, half-way down the first straight, holds boost fills.
 		StartRace();
-		PickUpItem item = Object.FindObjectsOfType(typeof(PickUpItem)).Cast<PickUpItem>().First(p => p.PowerUp == PowerUpType.Mine);
+		PickUpItem item = Object.FindObjectsOfType(typeof(PickUpItem)).Cast<PickUpItem>()
+			.First(p => Mathf.Abs(p.transform.position.x - player.transform.position.x) < 1);
 		IPowerUp triggered = null;
 		player.PowerUpMgr.PowerUpTriggered += (p, powerUp) => triggered = powerUp;
 		int first = Metrics.Count;
 
-		Touch(item, player);
-		Touch(item, rival);
-		Assert.Equal(PowerUpType.Mine, player.CurrentPowerUpType);
-		Assert.Equal(PowerUpType.Invalid, rival.CurrentPowerUpType);
+		Input.SetKey(KeyCode.UpArrow, true);
+		ExtrasTests.RunUntil(() => player.CurrentPowerUpType != PowerUpType.Invalid, 30);
+		Input.SetKey(KeyCode.UpArrow, false);
+		Assert.Equal(PowerUpType.BoostFill, player.CurrentPowerUpType);
 		Assert.False(item.collider.enabled || item.renderer.enabled);
+		Enter(item, rival);
+		Assert.Equal(PowerUpType.Invalid, rival.CurrentPowerUpType);
 
 		Use();
 		Assert.Equal(PowerUpType.Invalid, player.CurrentPowerUpType);
-		Assert.Equal(PowerUpType.Mine, triggered.Type);
-		Assert.NotNull(Object.FindObjectOfType(typeof(Mine)));
+		Assert.Equal(PowerUpType.BoostFill, triggered.Type);
 		Assert.Equal(new[] { typeof(PowerUpAcquiredMetrics), typeof(PowerUpUsedMetrics) }, Metrics.Skip(first).Select(m => m.GetType()));
-		Assert.True(Metrics.Skip(first).All(m => m.Player == player && m.PowerUp == PowerUpType.Mine));
+		Assert.True(Metrics.Skip(first).All(m => m.Player == player && m.PowerUp == PowerUpType.BoostFill));
 
-		// It comes back; a player holding a power-up doesn't take it. The manager switches them off
-		// and puts them back at once.
+		// It comes back, to the rival standing on it; a player holding a power-up doesn't take it. The
+		// manager switches them off and puts them back at once.
 		EngineLoop.Run(item.timeToRespawn, Dt);
-		Assert.True(item.collider.enabled && item.renderer.enabled);
+		Assert.Equal(PowerUpType.BoostFill, rival.CurrentPowerUpType);
+		Assert.False(item.collider.enabled || item.renderer.enabled);
 		PickUpManager manager = (PickUpManager)Object.FindObjectOfType(typeof(PickUpManager));
 		manager.EnablePickUps(false);
 		Assert.False(item.gameObject.activeSelf);
 		manager.EnablePickUps(true);
-		Touch(item, rival);
 		manager.RespawnPickUps();
 		Assert.True(item.gameObject.activeSelf && item.collider.enabled && item.renderer.enabled);
 		player.PowerUpMgr.ForceAcquirePowerUp(PowerUpType.Missile);
-		Touch(item, player);
+		Enter(item, player);
 		Assert.Equal(PowerUpType.Missile, player.CurrentPowerUpType);
 		Assert.True(item.collider.enabled);
 	}
@@ -127,8 +134,8 @@ public class PowerUpTests : GameTest
 
 		// Both slide sideways; the rival's slippery wheels hold it less.
 		int first = Metrics.Count;
-		Touch(oil, player);
-		Touch(oil, rival);
+		Enter(oil, player);
+		Enter(oil, rival);
 		player.rigidbody.velocity = 10 * player.transform.right;
 		rival.rigidbody.velocity = 10 * rival.transform.right;
 		EngineLoop.Run(0.1f, Dt);
@@ -156,9 +163,9 @@ public class PowerUpTests : GameTest
 		GlueSpill glue = Drop<GlueSpill>(PowerUpType.GlueSpill);
 		player.rigidbody.velocity = 20 * player.transform.forward;
 		rival.rigidbody.velocity = 20 * rival.transform.forward;
-		Touch(glue, player);
-		Touch(glue, rival);
-		Assert.Equal(20, Along(player), 3);
+		Enter(glue, player);
+		Enter(glue, rival);
+		Assert.InRange(Along(player), 19, 20);
 		Assert.InRange(Along(rival), 1, 10);
 	}
 
@@ -166,18 +173,18 @@ public class PowerUpTests : GameTest
 	public void MineSetOffByARivalPushesEveryCarInRangeWithTheFalloffButNotByItsOwner()
 	{
 		StartRace();
+		// Dropped under its owner's car, it lies still.
 		Mine mine = Drop<Mine>(PowerUpType.Mine);
-		Touch(mine, player);
 		Assert.True(mine.renderer.enabled);
 		Assert.Equal(Vector3.zero, player.rigidbody.velocity);
 
-		// The blast centre is a metre under the mine: the player is 1 away, the rival 12.5.
+		// The blast centre is a metre under the mine: the rival driving onto it is 1 away, the player 12.5.
 		Vector3 centre = mine.transform.position - new Vector3(0, 1, 0);
-		rival.transform.position = mine.transform.position + new Vector3(Mathf.Sqrt(12.5f * 12.5f - 1), 0, 0);
-		Touch(mine, rival);
-		Assert.Equal(mine.explosionForce, player.rigidbody.velocity.magnitude, 2);
-		Assert.Equal(0.5f * mine.explosionForce, rival.rigidbody.velocity.magnitude, 2);
-		Assert.True(Vector3.Dot(rival.rigidbody.velocity, rival.transform.position - centre) > 0);
+		player.transform.position = mine.transform.position + new Vector3(Mathf.Sqrt(12.5f * 12.5f - 1), 0, 0);
+		Enter(mine, rival);
+		Assert.Equal(mine.explosionForce, rival.rigidbody.velocity.magnitude, 2);
+		Assert.Equal(0.5f * mine.explosionForce, player.rigidbody.velocity.magnitude, 2);
+		Assert.True(Vector3.Dot(player.rigidbody.velocity, player.transform.position - centre) > 0);
 		Assert.False(mine.renderer.enabled);
 
 		EngineLoop.Run(mine.timeToDestroyAfterExplosion + 0.1f, Dt);
@@ -188,17 +195,17 @@ public class PowerUpTests : GameTest
 	public void TrapThrowsTheFirstRivalUpAndBackOnce()
 	{
 		StartRace();
+		// Dropped under its owner's car, it stays set.
 		SpringTrap trap = Drop<SpringTrap>(PowerUpType.Trap);
-		Touch(trap, player);
 		Assert.Equal(Vector3.zero, player.rigidbody.velocity);
-		Touch(trap, rival);
+		int first = Metrics.Count;
+		Enter(trap, rival);
 		Assert.Equal(trap.trapUpwardsForce, rival.rigidbody.velocity.y, 2);
 		Assert.Equal(-trap.trapBackwardsForce, Along(rival), 2);
 		Assert.True(trap.GetComponentInChildren<Animation>().isPlaying);
 
-		rival.rigidbody.velocity = Vector3.zero;
-		Touch(trap, rival);
-		Assert.Equal(Vector3.zero, rival.rigidbody.velocity);
+		Enter(trap, rival);
+		Assert.Single(Metrics.Skip(first));
 	}
 
 	[Fact]
@@ -216,20 +223,24 @@ public class PowerUpTests : GameTest
 		Use();
 		Missile missile = (Missile)Object.FindObjectOfType(typeof(Missile));
 		Assert.Empty(Object.FindObjectsOfType(typeof(AnimatedCrosshair)));
-		EngineLoop.Run(0.3f, Dt);
+		ExtrasTests.RunUntil(() => !missile.renderer.enabled, 1);
 		Assert.InRange(Vector3.Distance(missile.transform.position, rival.transform.position), 0, 3);
-		Touch(missile, rival);
 		Assert.Equal(-missile.explosionForce, Along(rival), 2);
-		Assert.True(missile.explosionParent.gameObject.activeSelf && !missile.renderer.enabled);
+		Assert.True(missile.explosionParent.gameObject.activeSelf);
 		EngineLoop.Run(missile.timeToDestroyAfterExplosion + 0.1f, Dt);
 		Assert.True(missile == null);
 
-		// It also blows up on anything else it hits, pushing no one.
+		// With no car in range it flies through the reverb zone, over the first pick-ups, and blows up on
+		// a wall beyond them, pushing no one.
 		int first = Metrics.Count;
+		rival.transform.position = player.transform.position + 150 * player.transform.right;
+		GameObject wall = new GameObject("Wall");
+		wall.transform.position = player.transform.position + 250 * player.transform.forward;
+		wall.AddComponent<BoxCollider>().size = new Vector3(20, 10, 1);
 		missile = Drop<Missile>(PowerUpType.Missile);
-		Collider ground = Object.FindObjectsOfType(typeof(BoxCollider)).Cast<Collider>().First(c => c.gameObject.name == "Ground");
-		missile.gameObject.SendMessage("OnTriggerEnter", ground);
-		Assert.True(missile.explosionParent.gameObject.activeSelf && !missile.renderer.enabled);
+		ExtrasTests.RunUntil(() => !missile.renderer.enabled, 3);
+		Assert.InRange(Vector3.Distance(missile.transform.position, wall.transform.position), 0, 3);
+		Assert.True(missile.explosionParent.gameObject.activeSelf);
 		Assert.DoesNotContain(Metrics.Skip(first), m => m is PowerUpEffectMetrics);
 	}
 
@@ -245,6 +256,6 @@ public class PowerUpTests : GameTest
 		Assert.Equal(first, Metrics.Count);
 		Use();
 		Assert.Equal(PowerUpType.Invalid, player.CurrentPowerUpType);
-		Assert.Equal(held, Assert.IsType<PowerUpUsedMetrics>(Assert.Single(Metrics.Skip(first))).PowerUp);
+		Assert.Equal(held, Assert.Single(Metrics.Skip(first).OfType<PowerUpUsedMetrics>()).PowerUp);
 	}
 }

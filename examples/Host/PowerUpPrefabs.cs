@@ -8,6 +8,7 @@ using UnityEngine;
 public static class PowerUpPrefabs
 {
 	public const float PickUpHeight = 1.0f;
+	public const int PickUpsPerRow = 4;
 	
 	public static void Build(Track track)
 	{
@@ -15,7 +16,9 @@ public static class PowerUpPrefabs
 		mine.explosionSound = new AudioClip("MineExplosion");
 		mine.explosionFX = Child<ParticleSystem>(mine.gameObject, "ExplosionFX");
 		
+		// A rigidbody moves with the missile, so it meets still colliders too.
 		Missile missile = Prefab<Missile>("PowerUps/Missile", true);
+		missile.gameObject.AddComponent<Rigidbody>();
 		missile.explosionSound = new AudioClip("MissileExplosion");
 		missile.explosionParent = Child<ParticleSystem>(missile.gameObject, "Explosion").transform;
 		
@@ -32,7 +35,8 @@ public static class PowerUpPrefabs
 	}
 	
 	/// <summary>
-	/// One pick-up half-way along each link of the track, the power-ups taken in turn.
+	/// Half-way along each link of the track, a row of pick-ups across it, one in each lane; the rows
+	/// take the power-ups in turn. They are on the triggers layer, which missiles fly through.
 	/// </summary>
 	static void BuildPickUps(Track track)
 	{
@@ -44,13 +48,19 @@ public static class PowerUpPrefabs
 		{
 			Vector3 from = nodes[i].transform.position;
 			Vector3 to = nodes[(i + 1) % nodes.Length].transform.position;
+			Vector3 right = Vector3.Cross(Vector3.up, to - from).normalized;
 			
-			GameObject item = new GameObject("PickUp" + i);
-			item.transform.parent = manager.transform;
-			item.transform.position = 0.5f * (from + to) + new Vector3(0, PickUpHeight, 0);
-			item.AddComponent<BoxCollider>().isTrigger = true;
-			item.AddComponent<Renderer>();
-			item.AddComponent<PickUpItem>().powerUp = (PowerUpType)(i % 7);
+			for (int lane = 0; lane < PickUpsPerRow; ++lane)
+			{
+				GameObject item = new GameObject("PickUp" + i + "_" + lane);
+				item.transform.parent = manager.transform;
+				float side = (lane + 0.5f - 0.5f * PickUpsPerRow) * RaceLevel.NodeWidth / PickUpsPerRow;
+				item.transform.position = 0.5f * (from + to) + side * right + new Vector3(0, PickUpHeight, 0);
+				item.layer = LayerMask.NameToLayer("Triggers");
+				item.AddComponent<BoxCollider>().isTrigger = true;
+				item.AddComponent<Renderer>();
+				item.AddComponent<PickUpItem>().powerUp = (PowerUpType)(i % 7);
+			}
 		}
 	}
 	

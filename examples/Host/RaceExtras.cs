@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Builds what a race level holds beside the race itself: the default sound effects, the sounds of
+/// Builds what a race level holds beside the race itself: the default sound effects, a reverb zone, the sounds of
 /// the vehicle prefabs, the debug overlay, the replay cameras on the track nodes with the photo
 /// mode's free camera, the HUD and, in the tutorial level, the in-game tutorial and its screen.
 /// Sound clips and pictures are blank placeholders.
@@ -10,9 +10,11 @@ public static class RaceExtras
 {
 	public const string TutorialLevelName = "babyroom3";
 	public const float ReplayCameraHeight = 8.0f;
+	public const float ReverbZoneLength = 40.0f;
+	public const float ReverbZoneHeight = 4.0f;
 
 	/// <summary>
-	/// Before the race manager, so the cars it spawns find the defaults.
+	/// Before the race manager, so the cars it spawns find the defaults; then the reverb zone.
 	/// </summary>
 	public static void BuildSounds()
 	{
@@ -32,6 +34,14 @@ public static class RaceExtras
 		defaults.trapPowerUpSound = new AudioClip("TrapPowerUp");
 		defaults.missilePowerUpSound = new AudioClip("MissilePowerUp");
 		defaults.boostFullSound = new AudioClip("BoostFull");
+
+		// A tunnel over the track a quarter of the way along the first straight.
+		GameObject zone = new GameObject("ReverbZone");
+		zone.transform.position = Vector3.Lerp(RaceLevel.NodePositions[0], RaceLevel.NodePositions[1], 0.25f);
+		BoxCollider box = zone.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(RaceLevel.NodeWidth, ReverbZoneHeight, ReverbZoneLength);
+		zone.AddComponent<ReverbZone>();
 	}
 
 	/// <summary>

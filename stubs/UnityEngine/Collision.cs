@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Collision: what an OnCollisionEnter message receives; hosts build it.
+// Stand-in for the Unity engine's Collision: what an OnCollisionEnter message receives from the contact pass.
 namespace UnityEngine
 {
 	public class Collision

@@ -154,15 +154,21 @@ namespace UnityEngine
 			{
 				return;
 			}
+			if (!Deliver(methodName, value, hasArg))
+			{
+				Debug.LogWarning("SendMessage " + methodName + " has no receiver on " + name);
+			}
+		}
+
+		// Returns whether a script of this object declared the method.
+		internal bool Deliver(string methodName, object value, bool hasArg)
+		{
 			bool received = false;
 			foreach (Component c in components.ToArray())
 			{
 				received |= !c.destroyed && c.Send(methodName, value, hasArg);
 			}
-			if (!received)
-			{
-				Debug.LogWarning("SendMessage " + methodName + " has no receiver on " + name);
-			}
+			return received;
 		}
 	}
 }
