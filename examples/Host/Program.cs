@@ -6,7 +6,7 @@ using UnityEngine;
 /// The example host: the engine's part and no more. It registers the levels it builds, loads the menu
 /// level and runs frames, pressing what a player would: Return on the initial screen, then Ctrl+F2 on
 /// the main menu, which runs the stats-gathering race through stats.txt and comes back to the menu. The
-/// results screen is for races only, so back from the stats run the menu opens on its first screen.
+/// stats run leaves as a race quit through the menu does, so the menu opens on its first screen.
 /// </summary>
 public static class Program
 {
