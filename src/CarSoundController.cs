@@ -27,6 +27,7 @@ public class CarSoundController : DebugRenderObj
 					for (int i = 0; i < engineSounds.Length; ++i)
 					{
 						engineSounds[i].audioSource.rolloffMode = AudioRolloffMode.Logarithmic;
+						engineSounds[i].audioSource.mute = true;
 					}
 
 					skidAudio.rolloffMode = AudioRolloffMode.Logarithmic;
@@ -34,8 +35,6 @@ public class CarSoundController : DebugRenderObj
 					boostAudio.rolloffMode = AudioRolloffMode.Logarithmic;
 					windAudio.rolloffMode = AudioRolloffMode.Logarithmic;
 
-					// These scaled values are overwritten with zero just below, so switching back
-					// to human multiplies zero by 10 and the engine stays silent.
 					engineMinVolume *= 0.1f;
 					engineMaxVolume *= 0.1f;
 
@@ -44,15 +43,13 @@ public class CarSoundController : DebugRenderObj
 					boostAudio.mute = true;
 					windAudio.mute = true;
 					powerUpAudio.mute = true;
-					
-					engineMinVolume = 0.0f;
-					engineMaxVolume = 0.0f;
 				}
 				else
 				{
 					for (int i = 0; i < engineSounds.Length; ++i)
 					{
 						engineSounds[i].audioSource.rolloffMode = AudioRolloffMode.Linear;
+						engineSounds[i].audioSource.mute = false;
 					}
 					
 					skidAudio.rolloffMode = AudioRolloffMode.Linear;

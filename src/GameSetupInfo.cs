@@ -519,7 +519,7 @@ public class GameSetupInfo
             candidatePrice -= candidate.price;
 
             // Add the next possible upgrade to the list
-            if (level < 1)
+            if (upgradesTable.Get(vehicle, candidate.type, level) != null)
             {
                 UpgradesTable.UpgradeEntry nextUpgrade = upgradesTable.Get(vehicle, candidate.type, level);
                 DebugUtils.Assert(nextUpgrade != null, "Coudln't find upgrade for " + vehicle + " upgrade " + candidate.type + " level " + level);

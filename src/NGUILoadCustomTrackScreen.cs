@@ -324,9 +324,9 @@ public class NGUILoadCustomTrackScreen : NGUIBaseScreen
 
 			selectedLabel = label;
 			selectedLabel.color = selectedFileColor;
-			// Looks up by file name, so if a local and a downloaded track share a name, the first
-			// (local) entry's flag is used.
-			int index = files.IndexOf(label.text);
+			// The slot's place in the grid is the file's index, so a local and a downloaded track
+			// with the same name keep their own flags.
+			int index = fileListButtons.IndexOf(go.GetComponent<UIButton>());
 			bool isDownloaded = false;
 			if (index >= 0 && index < isDownloadedTrack.Count)
 			{

@@ -49,9 +49,8 @@ public class NGUIMainMenuScreen : NGUIBaseScreen
 			UpdateInputs();
 		}
 
-		// Ctrl+F2 is checked every frame it is held and even while fading, so the stats race may
-		// start more than once.
-		if ( Input.GetKey(KeyCode.F2) && 
+		// Ctrl+F2 is checked even while fading; the stats race starts on the frame F2 goes down.
+		if ( Input.GetKeyDown(KeyCode.F2) && 
 			(Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)) )
 		{
 			RunStatsGathering();

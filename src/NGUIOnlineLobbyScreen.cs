@@ -19,7 +19,7 @@ public class NGUIOnlineLobbyScreen : NGUIBaseScreen
 	public UISprite trackSprite;
 	public CarStatsController carStats;
 	
-	public const int SceneIndexForMainMenu = 1;
+	public const int SceneIndexForMainMenu = 0;
 	
 	public UILabel[] playerNames = new UILabel[8];
 	public UILabel[] playerCars = new UILabel[8];

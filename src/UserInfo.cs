@@ -311,10 +311,11 @@ public class UserInfo : ISerializable
         BinarySerializer serializer = new BinarySerializer();
         byte[] buffer;
         bool saved = serializer.SaveToMemory(userInfo, out buffer);
-		// The buffer is written even when serializing reported failure; the warning below is the
-		// only signal.
-		SaveSystem.Save(fullPath, buffer, true, false);
-        if (!saved)
+        if (saved)
+        {
+            SaveSystem.Save(fullPath, buffer, true, false);
+        }
+        else
         {
             Debug.LogWarning("Error saving user info to file!");
         }
@@ -589,8 +590,8 @@ public class UserStats : ISerializable
             fastestLapInfo.carUsed = results.RaceStats.PlayerVehicle;
         }
 
-        // Upload to the leader-board if Steam is enabled
-        if (fastestLapInfo != null && scoreUploader != null)
+        // Upload to the leader-board if Steam is enabled and a lap was ever recorded
+        if (fastestLapInfo != null && scoreUploader != null && fastestLapInfo.fastestLapTime < float.MaxValue)
         {
             // Uploads the stored best, not this race's lap, so it runs after every eligible race,
             // even without a new record.
@@ -697,6 +698,8 @@ public class UserStats : ISerializable
     /// </summary>
     public void OnSteamStatsReceived(SteamAPI api)
     {
+        // Merged once, so a profile loaded again registers only its new stats object.
+        api.StatsReceivedEvent -= OnSteamStatsReceived;
         // Eesh, do we really have to check stat by stat?
         totalMoneySpent = Mathf.Max(totalMoneySpent, api.GetStatInt("stat_totalMoneySpent"));
 

@@ -80,6 +80,15 @@ public class ExtrasTests : GameTest
 		Assert.Equal(1.0f, low.pitch);
 		Assert.Equal(0.4f, low.volume, 3);
 
+		// Heard as an AI car, then as a human one again.
+		CarSoundController sound = car.GetComponent<CarSoundController>();
+		sound.IsHuman = false;
+		EngineLoop.Step(Dt);
+		sound.IsHuman = true;
+		EngineLoop.Step(Dt);
+		Assert.False(low.mute);
+		Assert.Equal(0.4f, low.volume, 3);
+
 		Input.SetKey(KeyCode.UpArrow, true);
 		Func<float> revs = () => (car.engine.rpm - car.engine.minEngineRPM) / (car.engine.maxEngineRPM - car.engine.minEngineRPM);
 		RunUntil(() => revs() > 0.45f && revs() < 0.55f, 10);

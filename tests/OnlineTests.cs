@@ -96,6 +96,7 @@ public class OnlineTests : GameTest
 		NGUIOnlineLobbyScreen screen = OpenLobby();
 		OnlineLobby lobby = OnlineManager.Instance.Lobby;
 		OnlinePlayerInfo local = lobby.Players[0];
+		Assert.Equal(NGUIMainMenuScreen.SceneIndexForMainMenu, menu.SceneController.SceneIndex);
 		Assert.Equal("28", screen.countdownLabel.text);
 		Assert.Equal(Text("Accepting_New_Players"), screen.infoLabel.text);
 
