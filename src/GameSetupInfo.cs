@@ -518,11 +518,10 @@ public class GameSetupInfo
             // Decrement the price of the AI candidate
             candidatePrice -= candidate.price;
 
-            // Add the next possible upgrade to the list
-            if (upgradesTable.Get(vehicle, candidate.type, level) != null)
+            // Add the next possible upgrade to the list, if the table holds that level
+            UpgradesTable.UpgradeEntry nextUpgrade = upgradesTable.Get(vehicle, candidate.type, level);
+            if (nextUpgrade != null)
             {
-                UpgradesTable.UpgradeEntry nextUpgrade = upgradesTable.Get(vehicle, candidate.type, level);
-                DebugUtils.Assert(nextUpgrade != null, "Coudln't find upgrade for " + vehicle + " upgrade " + candidate.type + " level " + level);
                 availableUpgrades.Add(nextUpgrade);
             }
 
