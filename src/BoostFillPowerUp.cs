@@ -43,7 +43,7 @@ public class BoostFillPowerUp : IPowerUp
 		if (car.BoostBar >= 1.0f)
 			return true;
 
-        car.BoostBar += 1.0f;
+        car.BoostBar += BoostJuiceIncrement;
 
         used = true;
 
@@ -57,7 +57,7 @@ public class BoostFillPowerUp : IPowerUp
     {
         Car car = player.GetComponent<Car>();
 
-        car.BoostBar += 1.0f;
+        car.BoostBar += BoostJuiceIncrement;
 
         used = true;
 

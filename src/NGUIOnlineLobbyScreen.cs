@@ -21,8 +21,8 @@ public class NGUIOnlineLobbyScreen : NGUIBaseScreen
 	
 	public const int SceneIndexForMainMenu = 0;
 	
-	public UILabel[] playerNames = new UILabel[8];
-	public UILabel[] playerCars = new UILabel[8];
+	public UILabel[] playerNames = new UILabel[OnlineManager.MaxLobbyMembers];
+	public UILabel[] playerCars = new UILabel[OnlineManager.MaxLobbyMembers];
 	
 	protected override void ScreenUpdate()
 	{

@@ -83,8 +83,7 @@ public class NGUIRaceResultsScreen : NGUIBaseScreen
 		int coinCount = info.Results.NumCoinsCollected;
 		// Each coin is worth 250, and that share is shown apart from the rest of the reward. For
 		// example, 4 coins give 1000; with a 3000 total reward, the other label shows 2000.
-		int moneyPerCoin = 250;
-		int coinsMoney = coinCount * moneyPerCoin;
+		int coinsMoney = coinCount * GameConstants.MoneyPerCoin;
 		
 		numCoinsLabel.text = coinCount.ToString();
 		moneyCoinsLabel.text = coinsMoney.ToString();

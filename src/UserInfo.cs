@@ -410,7 +410,7 @@ public class UserInfo : ISerializable
             Debug.LogError("Error creating the directory where the user info is to be serialized: " + directory);
         }
 
-        string filename = DefaultFilename + index + ".bin";
+        string filename = DefaultFilename + index + "." + DefaultFileExt;
         string fullPath = Path.Combine(directory, filename);
 
         return fullPath;
