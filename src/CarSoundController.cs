@@ -415,9 +415,9 @@ public class CarSoundController : DebugRenderObj
 			if (engineSounds[playingSounds[0]].minRevsProp > engineSounds[playingSounds[1]].minRevsProp)
 			{
 				// Swap sounds
-				int tempScrap = playingSounds[0];
+				int firstSound = playingSounds[0];
 				playingSounds[0] = playingSounds[1];
-				playingSounds[1] = tempScrap;
+				playingSounds[1] = firstSound;
 			}
 
 			soundVolumes = new float[2];
@@ -587,11 +587,11 @@ public class CarSoundController : DebugRenderObj
 		DefaultSoundEffects defaults = DefaultSoundEffects.Instance;
 		if (defaults != null)
 		{
-			AudioClip crashSound = defaults.coinCollectedSound;
+			AudioClip coinSound = defaults.coinCollectedSound;
 			float volume = defaults.coinCollectedVolume;
-			if (crashSound != null && volume > 0.0f)
+			if (coinSound != null && volume > 0.0f)
 			{
-				powerUpAudio.PlayOneShot(crashSound, volume);
+				powerUpAudio.PlayOneShot(coinSound, volume);
 			}
 		}
 	}

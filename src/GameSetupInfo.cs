@@ -483,8 +483,8 @@ public class GameSetupInfo
         // no longer afford is removed.
 
         string vehicle = playerInfo.VehicleInfo.VehicleName;
-        // This holds the money still unspent, and it goes down as each upgrade is bought.
-        int candidatePrice = money;
+        // This goes down as each upgrade is bought.
+        int moneyLeft = money;
         List<UpgradesTable.UpgradeEntry> availableUpgrades = new List<UpgradesTable.UpgradeEntry>(7);
         // The seven upgrade types are assumed to be enum values 0 to 6, each with a level-0 entry
         // for this vehicle.
@@ -497,26 +497,26 @@ public class GameSetupInfo
         }
 
         // The loop below only ever sees upgrades that fit the remaining budget.
-        RemoveUnaffordableUpgrades(availableUpgrades, candidatePrice);
+        RemoveUnaffordableUpgrades(availableUpgrades, moneyLeft);
 
         // Do a random walk to upgrade the vehicle up to the given money
         while (availableUpgrades.Count > 0)
         {
             // We have to choose at random
-            int bestCandidateIndex = UnityEngine.Random.Range(0, availableUpgrades.Count);
-            UpgradesTable.UpgradeEntry candidate = availableUpgrades[bestCandidateIndex];
+            int randomIndex = UnityEngine.Random.Range(0, availableUpgrades.Count);
+            UpgradesTable.UpgradeEntry candidate = availableUpgrades[randomIndex];
 
             // Remove it from the pool
-            availableUpgrades.RemoveAt(bestCandidateIndex);
+            availableUpgrades.RemoveAt(randomIndex);
 
             // Procress it for the AI player
-            int candidateIndex = (int)candidate.type;
+            int upgradeIndex = (int)candidate.type;
             // The stored level counts from one, so buying the level-0 entry records level 1.
             int level = candidate.level + 1;
-            playerInfo.VehicleInfo.UpgradeLevels[candidateIndex] = level;
+            playerInfo.VehicleInfo.UpgradeLevels[upgradeIndex] = level;
 
-            // Decrement the price of the AI candidate
-            candidatePrice -= candidate.price;
+            // Take the price from the money left
+            moneyLeft -= candidate.price;
 
             // Add the next possible upgrade to the list, if the table holds that level
             UpgradesTable.UpgradeEntry nextUpgrade = upgradesTable.Get(vehicle, candidate.type, level);
@@ -527,7 +527,7 @@ public class GameSetupInfo
 
             // Each pass removes the chosen entry and adds at most one more, and the budget only
             // shrinks, so the loop ends.
-            RemoveUnaffordableUpgrades(availableUpgrades, candidatePrice);
+            RemoveUnaffordableUpgrades(availableUpgrades, moneyLeft);
         }
     }
 

@@ -33,26 +33,26 @@ public class ObsesiveCollectorAchievement : BaseAchievement
 		// slot of each car above level zero.
 		if (numVehiclesOwned >= count)
 		{
-			bool flag = true;
+			bool allUpgraded = true;
 			for (int i = 0; i < count; i++)
 			{
 				GarageInfo.CarInfo ownedCarInfo = garage.GetOwnedCarInfo(i);
 				for (int j = 0; j < ownedCarInfo.upgradeLevels.Length; j++)
 				{
 					// Any slot at level zero stops both loops; a car with an empty upgradeLevels
-					// array leaves the flag unchanged.
-					flag = (ownedCarInfo.upgradeLevels[j] > 0);
-					if (!flag)
+					// array leaves allUpgraded unchanged.
+					allUpgraded = (ownedCarInfo.upgradeLevels[j] > 0);
+					if (!allUpgraded)
 					{
 						break;
 					}
 				}
-				if (!flag)
+				if (!allUpgraded)
 				{
 					break;
 				}
 			}
-			if (flag)
+			if (allUpgraded)
 			{
 				this.Unlock();
 			}

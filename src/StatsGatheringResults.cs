@@ -128,11 +128,9 @@ public class StatsGatheringResults
             // and 4, i = 7 gives index 1 for the first variable and index 2 for the second.
             for (int j = 0; j < info.variables.Length; ++j)
             {
-                // This local shadows the row cursor field of the same name; it only selects which
-                // value of variable j to use.
-                int index = value % info.variables[j].values.Length;
+                int valueIndex = value % info.variables[j].values.Length;
                 value /= info.variables[j].values.Length;
-                newRow.values[j] = info.variables[j].values[index];
+                newRow.values[j] = info.variables[j].values[valueIndex];
             }
 
 			rows[i] = newRow;

@@ -786,9 +786,8 @@ class ScoreUploader
             {
                 // Seconds become whole milliseconds, e.g. 61.2345 s gives 61235; this is passed
                 // first and the car index second.
-                int extraInt = Mathf.RoundToInt(time * 1000.0f);
-                int scoreAndExtra = carIndex;
-                SteamSDK.Instance.API.Leaderboards.UploadLeaderboardScore(extraInt, scoreAndExtra);
+                int timeMilliseconds = Mathf.RoundToInt(time * 1000.0f);
+                SteamSDK.Instance.API.Leaderboards.UploadLeaderboardScore(timeMilliseconds, carIndex);
             }
         }
 
