@@ -1,6 +1,4 @@
 using UnityEngine;
-using System.Diagnostics;
-using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Builds and drives one car's audio sources: engine layers crossfaded by revs, skid, crashes,
@@ -185,7 +183,7 @@ public class CarSoundController : DebugRenderObj
 		}
 
 		// Same frame delta is used for the crash timer, boost fade and reverb fade.
-		float dt = UnityEngine.Time.deltaTime;
+		float dt = Time.deltaTime;
 		timeSinceLastCrash += dt;
 		
 		UpdateEngineSound();
@@ -470,7 +468,7 @@ public class CarSoundController : DebugRenderObj
 	{
 		if (car.drifting)
 		{
-			timeDrifting += UnityEngine.Time.deltaTime;
+			timeDrifting += Time.deltaTime;
 			// Skid volume ramps to maximum over timeDriftingForMaxVolume, e.g. 0.05 s into a drift
 			// at the 0.1 s default gives half volume.
 			float propMaxVolume = Mathf.Min(timeDrifting / timeDriftingForMaxVolume, 1.0f);

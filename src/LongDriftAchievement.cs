@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using Debug = UnityEngine.Debug;
-
 public class LongDriftAchievement : BaseAchievement
 {
 	public LongDriftAchievement(AchievementsManager manager) : base(manager)

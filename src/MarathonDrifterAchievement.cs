@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using Debug = UnityEngine.Debug;
-
 public class MarathonDrifterAchievement : BaseAchievement
 {
 	public MarathonDrifterAchievement(AchievementsManager manager) : base(manager)

@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using Debug = UnityEngine.Debug;
-
 public class MillionaireAchievement : BaseAchievement
 {
 	public MillionaireAchievement(AchievementsManager manager) : base(manager)

@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using Debug = UnityEngine.Debug;
-
 public class ObsesiveCollectorAchievement : BaseAchievement
 {
 	public ObsesiveCollectorAchievement(AchievementsManager manager) : base(manager)
@@ -28,10 +25,9 @@ public class ObsesiveCollectorAchievement : BaseAchievement
 		GarageInfo garage = setupInfo.User.Garage;
 		VehiclesTable vehicles = GameDatabase.Instance.Vehicles;
 		int count = vehicles.VehicleNames.Count;
-		int numVehiclesOwned = garage.NumVehiclesOwned;
 		// Requires owning at least as many cars as the vehicles table lists, then every upgrade
 		// slot of each car above level zero.
-		if (numVehiclesOwned >= count)
+		if (garage.NumVehiclesOwned >= count)
 		{
 			bool allUpgraded = true;
 			for (int i = 0; i < count; i++)

@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using Debug = UnityEngine.Debug;
-
 public class SteadyDriverAchievement : BaseAchievement
 {
 	public SteadyDriverAchievement(AchievementsManager manager) : base(manager)

@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using Debug = UnityEngine.Debug;
-
 public class TutorialAchievement : BaseAchievement
 {
 	public TutorialAchievement(AchievementsManager manager) : base(manager)

@@ -206,8 +206,7 @@ public class UserInfo : ISerializable
                 VehicleClass vClass = unlock.vehicleClassUnlocked;
                 // Compares by enum value, so the VehicleClass enum must be ordered from lowest to
                 // highest class.
-                int vClassInt = (int)vClass;
-                if (vClassInt > (int)highestClassUnlocked)
+                if ((int)vClass > (int)highestClassUnlocked)
                 {
                     highestClassUnlocked = vClass;
                 }
@@ -603,8 +602,7 @@ public class UserStats : ISerializable
     {
         VehiclesTable vehiclesTable = GameDatabase.Instance.Vehicles;
 
-        int index = vehiclesTable.VehicleNames.IndexOf(vehicleName);
-        return index;
+        return vehiclesTable.VehicleNames.IndexOf(vehicleName);
     }
 
     FastestLapInfo GetFastLapInfo(string levelName)

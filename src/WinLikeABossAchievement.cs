@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using Debug = UnityEngine.Debug;
-
 public class WinLikeABossAchievement : BaseAchievement
 {
 	public WinLikeABossAchievement(AchievementsManager manager) : base(manager)

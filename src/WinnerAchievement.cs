@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using Debug = UnityEngine.Debug;
-
 public class WinnerAchievement : BaseAchievement
 {
 	public WinnerAchievement(AchievementsManager manager) : base(manager)
