@@ -136,8 +136,8 @@ public class NGUILoadCustomTrackScreen : NGUIBaseScreen
 	private List<string> FindTrackFilesInDirectory(string dir)
 	{
 		List<string> filesFound = new List<string>();
-		string[] files = Directory.GetFiles( dir );
-		foreach ( string fullPath in files)
+		string[] filePaths = Directory.GetFiles( dir );
+		foreach ( string fullPath in filePaths)
 		{
 			string ext = Path.GetExtension(fullPath).ToLower();
 			// GetExtension includes the dot, so ".track" is the form that matches; matching is

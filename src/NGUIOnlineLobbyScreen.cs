@@ -119,13 +119,13 @@ public class NGUIOnlineLobbyScreen : NGUIBaseScreen
 		List<OnlinePlayerInfo> players = lobby.Players;
 		
 		int idx = 0;
-		int playerIdx = lobby.GetLocalPlayerIndex();
+		int localPlayerIdx = lobby.GetLocalPlayerIndex();
 		for( ; idx < players.Count; ++idx )
 		{
 			playerNames[idx].text = players[idx].Name;
 			// The local player's row shows the car picked on this screen, not the car index stored
 			// in the lobby's player info.
-			if( idx != playerIdx )
+			if( idx != localPlayerIdx )
 			{
 				playerCars[idx].text = loc.Get( vehicles.VehicleNames[ players[idx].CarIndex ] );
 			}

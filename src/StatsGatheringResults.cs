@@ -174,8 +174,8 @@ public class StatsGatheringResults
         {
             // Everything after the nine characters of "GearRatio" must parse as an integer, or
             // int.Parse throws; "GearRatio3" sets gearRatios[2], since names count gears from 1.
-            string nextStuff = varName.Substring(9);    // remove the "GearRatio" string
-            int gearIndex = int.Parse(nextStuff);       // Now I should get the gear number
+            string gearNumber = varName.Substring(9);    // remove the "GearRatio" string
+            int gearIndex = int.Parse(gearNumber);       // Now I should get the gear number
             gearIndex--;
             car.gearbox.gearRatios[gearIndex] = val;
         }
