@@ -22,15 +22,13 @@ public class ExtrasTests : GameTest
 	}
 
 	/// <summary>
-	/// A quick race on test_track: the keyboard player against one AI car.
+	/// The race tests' quick race on test_track, the keyboard player against one AI car, with the menu
+	/// level to go back to.
 	/// </summary>
 	static RaceManager StartRace()
 	{
-		GameSetupInfo setup = GameSetupInfo.Instance;
-		setup.GenerateDefaultSetupInfo();
-		setup.LevelName = "test_track";
-		setup.Players[0].InputType = InputType.Keyboard;
-		return Load("test_track");
+		MenuLevel.Register();
+		return RaceTests.StartRace();
 	}
 
 	static AudioSource[] Sources(LogicPlayer player)
