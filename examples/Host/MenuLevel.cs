@@ -94,7 +94,10 @@ public static class MenuLevel
 		return widget;
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	/// <summary>
+	/// A new object under the parent.
+	/// </summary>
+	public static GameObject Child(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;

@@ -79,8 +79,6 @@ public static class PowerUpPrefabs
 	
 	public static T Child<T>(GameObject parent, string name) where T : Component
 	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child.AddComponent<T>();
+		return MenuLevel.Child(parent, name).AddComponent<T>();
 	}
 }

@@ -55,15 +55,13 @@ public static class RaceExtras
 		GameObject replay = new GameObject("ReplayCameraManager");
 		foreach (TrackNode node in track.GetComponentsInChildren<TrackNode>(true))
 		{
-			GameObject cam = new GameObject("ReplayCamera" + node.name);
-			cam.transform.parent = replay.transform;
+			GameObject cam = MenuLevel.Child(replay, "ReplayCamera" + node.name);
 			cam.transform.position = node.RightPos + new Vector3(0, ReplayCameraHeight, 0);
 			cam.AddComponent<Camera>();
 			cam.AddComponent<AudioListener>().enabled = false;
 			node.replayCamera = cam.AddComponent<ReplayCamera>();
 		}
-		GameObject free = new GameObject("FreeCamera");
-		free.transform.parent = replay.transform;
+		GameObject free = MenuLevel.Child(replay, "FreeCamera");
 		free.AddComponent<Camera>();
 		free.AddComponent<FreeCamera>();
 		replay.AddComponent<ReplayCameraManager>();
